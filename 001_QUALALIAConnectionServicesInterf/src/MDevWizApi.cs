@@ -1,0 +1,730 @@
+using System;
+using System.Collections;
+using System.Runtime.InteropServices;
+using System.Runtime.CompilerServices;
+
+using ATL;
+using Microsoft.Win32;
+
+namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
+{
+    /// <summary>
+    /// Interface between Wwan Management layer and "Device Wizard for 3G Cards" library.
+    /// </summary>
+    [CLSCompliant(false)]
+    public sealed class MDwQueryDiagInfo : IDisposable
+    {
+        /// <summary>
+        /// Owned native block; null means this wrapper has been disposed. Every getter calls Check
+        /// first, so reads after disposal throw instead of touching freed memory.
+        /// </summary>
+        private unsafe tagDW_QUERY_DIAG_INFO_V1* nqdi;
+
+        /// <summary>
+        /// Hands the raw native pointer to interop code in this assembly. The block stays owned by
+        /// this wrapper, so callers must not free it or keep it past Dispose.
+        /// </summary>
+        internal unsafe tagDW_QUERY_DIAG_INFO_V1* op_Explicit() 
+        {
+            return (tagDW_QUERY_DIAG_INFO_V1*)nqdi;
+        }
+
+        private unsafe void ReleaseNative() 
+        {
+            // Frees the block at most once: the pointer is nulled after delete, so a second
+            // Dispose does nothing and Check then reports disposal.
+            tagDW_QUERY_DIAG_INFO_V1* p = nqdi;
+            if (p != (tagDW_QUERY_DIAG_INFO_V1*)null)
+            {
+                NativeModule.delete((void*)p);
+                nqdi = null;
+            }
+        }
+
+        private void DisposeSelf() 
+        {
+            ((IDisposable)this).Dispose();
+        }
+
+        private unsafe void Check()
+        {
+            if (nqdi == null)
+            {
+                throw new InvalidOperationException("MDwQueryDiagInfo object has been disposed");
+            }
+        }
+
+        /// <summary>
+        /// Each string property reads an ANSI string that starts at a fixed byte offset inside the
+        /// native struct. The offsets have to match the native struct layout exactly.
+        /// </summary>
+        public unsafe String ManufacturerIdent
+        {
+           get
+           {
+               Check();
+               // The manufacturer text starts 4 bytes in, right after the leading 4-byte field.
+               return Marshal.PtrToStringAnsi((IntPtr)((void *)((nint)nqdi + 4L)));
+           }
+        }
+
+        public unsafe String ModemIdent
+        {
+           get
+           {
+               Check();
+               // 260 - 4 = 256 bytes are set aside for the manufacturer field.
+               return Marshal.PtrToStringAnsi((IntPtr)((void *)((nint)nqdi + 260L)));
+           }
+        }
+            
+        public unsafe String Imei
+        {
+           get
+           {
+               Check();
+               // 516 - 260 = 256 bytes are set aside for the modem field.
+               return Marshal.PtrToStringAnsi((IntPtr)((void *)((nint)nqdi + 516L)));
+           }
+        }
+
+        public unsafe String RevisionNumber
+        {
+           get
+           {
+               Check();
+               // 772 - 516 = 256 bytes are set aside for the IMEI field.
+               return Marshal.PtrToStringAnsi((IntPtr)((void *)((nint)nqdi + 772L)));
+           }
+        }
+                
+        public unsafe String RevisionBuildDate
+        {
+           get
+           {
+               Check();
+               // 900 - 772 = 128 bytes are set aside for the revision field.
+               return Marshal.PtrToStringAnsi((IntPtr)((void *)((nint)nqdi + 900L)));
+           }
+        }
+
+        public unsafe String SubNumber
+        {
+           get
+           {
+               Check();
+               // 1028 - 900 = 128 bytes are set aside for the build-date field.
+               return Marshal.PtrToStringAnsi((IntPtr)((void *)((nint)nqdi + 1028L)));
+           }
+        }
+
+        public unsafe bool Opened
+        {
+           [return: MarshalAs(UnmanagedType.U1)]
+           get {
+               Check();
+               // Reads a 4-byte int at offset 1156, just after the 128-byte sub number that starts
+               // at 1028. Any nonzero value counts as true.
+               return *((int*)((nint)nqdi + 1156L)) != 0 ;
+            }
+        }
+
+        /// <summary>
+        /// Passing true frees the native block. Passing false goes through the public Dispose,
+        /// which also ends up freeing it and suppresses finalization.
+        /// </summary>
+        protected void Dispose([MarshalAs(UnmanagedType.U1)] bool b)
+        {
+            if (b)
+            {
+                ReleaseNative();
+            }
+            else
+            {
+                DisposeSelf();
+            }
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+    }
+
+    /// <summary>
+    /// Interface between Wwan Management layer and "Device Wizard for 3G Cards" library.
+    /// </summary>
+    [CLSCompliant(false)]
+    public sealed class MDwInitParams : IDisposable
+    {
+        /// <summary>
+        /// Owned native init-parameter block; null means this wrapper has been disposed.
+        /// </summary>
+        private unsafe tagDW_INIT_PARAMS_V1* nip;
+
+        internal unsafe tagDW_INIT_PARAMS_V1* op_Explicit() 
+        {
+            return (tagDW_INIT_PARAMS_V1*)nip;
+        }
+
+        private unsafe void init() 
+        {
+           *(int *)nip = 0x314;
+           *(int *)((nint)nip + 4L) = 0;
+        }
+
+        private unsafe void ReleaseNative() 
+        {
+            tagDW_INIT_PARAMS_V1* p = (tagDW_INIT_PARAMS_V1*)nip;
+            if (p != (tagDW_INIT_PARAMS_V1*)null)
+            {
+                NativeModule.delete((void*)p);
+                nip = null;
+            }
+        }
+
+        private void DisposeSelf() 
+        {
+            ((IDisposable)this).Dispose();
+        }
+
+        private unsafe void Check()
+        {
+            if (nip == null)
+            {
+                throw new InvalidOperationException("MDwInitParams object has been disposed");
+            }
+        }
+
+        protected void Dispose([MarshalAs(UnmanagedType.U1)] bool b)
+        {
+            if (b)
+            {
+                ReleaseNative();
+            }
+            else
+            {
+                DisposeSelf();
+            }
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+    }
+
+    /// <summary>
+    /// Interface between Wwan Management layer and "Device Wizard for 3G Cards" library.
+    /// </summary>
+    [CLSCompliant(false)]
+    public sealed class MDwDeviceInfo : IDisposable
+    { 
+        /// <summary>
+        /// Owned native device-info block; null means this wrapper has been disposed.
+        /// </summary>
+        private unsafe tagDW_DEVICE_INFO_V1* ndi;
+
+        internal unsafe tagDW_DEVICE_INFO_V1* op_Explicit() 
+        {
+            return (tagDW_DEVICE_INFO_V1*)ndi;
+        }
+
+        private unsafe void ReleaseNative() 
+        {
+            tagDW_DEVICE_INFO_V1* p = (tagDW_DEVICE_INFO_V1*)ndi;
+            if (p != (tagDW_DEVICE_INFO_V1*)null)
+            {
+                NativeModule.delete((void*)p);
+                ndi = null;
+            }
+        }
+
+        private void DisposeSelf() 
+        {
+            ((IDisposable)this).Dispose();
+        }
+
+        private unsafe void Check()
+        {
+            if (ndi == null)
+            {
+                throw new InvalidOperationException("MDwDeviceInfo object has been disposed");
+            }
+        }
+
+        public unsafe String HardwareId
+        {
+           get
+           {
+               Check();
+               // The hardware id starts 4 bytes in, after the leading int.
+               return Marshal.PtrToStringAnsi((IntPtr)((void *)((nint)ndi + 4L)));
+           }
+        }
+            
+        public unsafe String FriendlyName
+        {
+           get
+           {
+               Check();
+               // 516 - 4 = 512 bytes are set aside for the hardware id.
+               return Marshal.PtrToStringAnsi((IntPtr)((void *)((nint)ndi + 516L)));
+           }
+        }
+
+        public unsafe String ComPort
+        {
+           get
+           {
+               Check();
+               // 1028 - 516 = 512 bytes are set aside for the friendly name.
+               return Marshal.PtrToStringAnsi((IntPtr)((void *)((nint)ndi + 1028L)));
+           }
+        }
+
+        protected void Dispose([MarshalAs(UnmanagedType.U1)] bool b)
+        {
+            if (b)
+            {
+                ReleaseNative();
+            }
+            else
+            {
+                DisposeSelf();
+            }
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+    }
+
+ 
+    /// <summary>
+    /// Keeps one shared native trace object for the whole process, with a reference count held by
+    /// the objects that use it.
+    /// </summary>
+    public class MDevWizApi
+    {
+        /// <summary>
+        /// Creates the trace object on first use. A static initialization creates it without taking
+        /// a reference, so it stays alive until the count returns to zero.
+        /// </summary>
+        public static unsafe void InitializeIntfcTrace([MarshalAs(UnmanagedType.U1)] bool is_static_initialization) 
+        {
+            IntfcTrace* trace_object;
+            if (trace == null)
+            {
+               // Allocates 28 bytes of raw storage and then constructs the trace object in place.
+               trace_object = (IntfcTrace*)NativeModule.@new((uint)28);
+               IntfcTrace* created;
+               bool constructed = false;
+               try
+               {
+                  created = (trace_object != (IntfcTrace*)null) ? (IntfcTrace*)NativeModule.InitIntfcTrace(trace_object, IntfcTraceClass.DevWiz) : null;
+                  constructed = true;
+               }
+               finally
+               {
+                  // If construction throws, the raw storage is freed here so it does not leak, and
+                  // trace stays null.
+                  if (!constructed)
+                  {
+                     NativeModule.delete((void*)trace_object);
+                  }
+               }
+               trace = created;
+            }
+            // Only non-static callers add a reference. Each of those must be matched by exactly
+            // one FinalizeIntfcTrace call.
+            if (!is_static_initialization)
+            {
+               refcnt = refcnt + 1;
+            }
+        }
+
+        /// <summary>
+        /// The object is destroyed only when the count reaches exactly zero. An extra call pushes
+        /// the count negative, so a later pairing can never bring it back to zero.
+        /// </summary>
+        public static unsafe void FinalizeIntfcTrace() 
+        {
+            refcnt = refcnt - 1;
+            if (refcnt == 0)
+            {
+               IntfcTrace* ptr = trace;
+               if (ptr != (IntfcTrace*)null)
+               {
+                  // Releases the native object first, then frees its storage.
+                  NativeModule.ReleaseIntfcTrace(ptr);
+                  NativeModule.delete((void*)ptr);
+               }
+               trace = null;
+            }
+        }
+
+        internal static unsafe IntfcTrace* TraceObject
+        {
+           get { return trace; }
+        }
+
+        private static unsafe IntfcTrace* trace = (IntfcTrace*)null;
+        private static int refcnt = 0;
+    }
+
+    /// <summary>
+    /// Interface between Wwan Management layer and "Device Wizard for 3G Cards" library.
+    /// </summary>
+    [CLSCompliant(false)]
+    public sealed class MDwDevList : IDisposable
+    {
+        /// <summary>
+        /// Native list handle; 0 means the list is closed.
+        /// </summary>
+        private int devList;
+        private ArrayList managedDevList;
+        private bool listFilled;
+
+        internal MDwDevList(int devListHandle)
+        {
+            devList = devListHandle;
+            managedDevList = new ArrayList();
+            listFilled = false;
+
+            // Each list holds one trace reference, which ReleaseNative gives back.
+            MDevWizApi.InitializeIntfcTrace(false);
+        }
+
+        private void ReleaseNative() 
+        {
+            int devInfoHandle = devList;
+            if (devInfoHandle != 0)
+            {
+                MDevWizApi.CloseDeviceInfoList(devInfoHandle);
+                devList = 0;
+            }
+
+            // Gives the trace reference back even if the handle was already 0. Disposing a list
+            // twice therefore decrements the count twice.
+            MDevWizApi.FinalizeIntfcTrace();
+        }
+
+        private void DisposeSelf() 
+        {
+            ((IDisposable)this).Dispose();
+        }
+
+        private void Check()
+        {
+             if (devList == 0)
+             {
+                throw new InvalidOperationException("Device list has been closed");
+             }
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        private bool GetFirstDeviceInfo([Out] out MDwDeviceInfo devInfo)
+        {
+            Check();
+            return MDevWizApi.GetFirstDeviceInfo(devList, out devInfo);
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        private bool GetNextDeviceInfo([Out] out MDwDeviceInfo devInfo)
+        {
+            Check();
+            return MDevWizApi.GetNextDeviceInfo(devList, out devInfo);
+        }
+
+        /// <summary>
+        /// Fills the managed cache from the native enumerator once, on first access. After that the
+        /// cache is never refreshed.
+        /// </summary>
+        private void FillDeviceInfoList()
+        {
+            MDwDeviceInfo devInfo = null;
+            bool b;
+            if (! (listFilled))
+            {
+               if ((GetFirstDeviceInfo(out devInfo)))
+               {
+                   do
+                   {
+                      // The first device is added before the loop runs GetNext, so a list with one
+                      // device gives Count 1.
+                      managedDevList.Add(devInfo);
+                      b = GetNextDeviceInfo(out devInfo);
+                   }
+                   while (b);
+               }
+            }
+            // The flag is set even when GetFirst finds nothing, so an empty list is not enumerated
+            // again.
+            listFilled = true;
+        }
+
+        public int Count
+        {
+           get 
+           {
+               FillDeviceInfoList();
+               return managedDevList.Count;
+           }
+        }
+        
+        /// <summary>
+        /// An index at or beyond Count returns null. A negative index reaches ArrayList and throws
+        /// ArgumentOutOfRangeException.
+        /// </summary>
+        public MDwDeviceInfo this[int index]
+        {
+           get
+           {
+               FillDeviceInfoList();
+               if (index >= managedDevList.Count)
+               {
+                   return null;
+               }
+               return (MDwDeviceInfo)managedDevList[index];
+            }
+        }
+        protected void Dispose([MarshalAs(UnmanagedType.U1)] bool b)
+        {
+            if (b)
+            {
+                ReleaseNative();
+            }
+            else
+            {
+                DisposeSelf();
+            }
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+    }
+
+    /// <summary>
+    /// Interface between Wwan Management layer and "Device Wizard for 3G Cards" library.
+    /// </summary>
+    [CLSCompliant(false)]
+    public sealed class MDevWiz : DeviceEventFeedbackProvider
+    {
+        /// <summary>
+        /// Native wizard handle; 0 means either Init failed or the object is disposed, and Check
+        /// throws in both cases.
+        /// </summary>
+        private int devWiz;
+        /// <summary>
+        /// Popup monitor handle; 0 means the monitor is not running.
+        /// </summary>
+        private int popMon;
+
+        /// <summary>
+        /// "Device Wizard for 3G Cards" constructor.
+        /// </summary>
+        /// <param name="driverDir">Full path to the directory where device driver(s) to be pre-installed were extracted.</param>
+        /// <param name="threeGXmlFile">Full path to ThreeGCustomization.xml.</param>
+        /// <param name="devInstXmlFile">Full path to the device installer function content XML file.</param>
+        /// <param name="monIniFile">
+        /// Full path to PopupMonFile.ini. If the parameter is set to null string then popup monitor does not run.
+        /// </param>
+        [CLSCompliant(false)]
+        public MDevWiz(string driverDir, string threeGXmlFile, string devInstXmlFile, string monIniFile) 
+        : base() 
+        {
+            devWiz = 0;
+            popMon = 0;
+            bool complete = false;
+
+            try {
+                init(driverDir, threeGXmlFile, devInstXmlFile, monIniFile);
+                complete = true;
+            } finally {
+                // When init throws, the base provider is disposed here because a failed
+                // constructor leaves no object for the caller to dispose.
+                if (!complete) {
+                    base.Dispose(true);
+                }
+            }
+        }
+
+        public MDevWiz(string driverDir, string threeGXmlFile, string devInstXmlFile) 
+        : base()
+        {
+            devWiz = 0;
+            popMon = 0;
+            bool complete = false;
+
+            try {
+                init(driverDir, threeGXmlFile, devInstXmlFile, null);
+                complete = true;
+            } finally {
+                if (!complete) {
+                    base.Dispose(true);
+                }
+            }
+        }
+
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        public static bool SetupRegistry(RegistryKey root, String companyName, String productName)
+        {
+            // Static initialization takes no reference, so the trace object it creates stays alive
+            // while nothing else holds it.
+            MDevWizApi.InitializeIntfcTrace(true);
+            return MDevWizApi.SetupRegistry(root, companyName, productName);
+        }
+
+         private unsafe void init(string driverDir, string threeGXmlFile, string devInstXmlFile, string monIniFile)
+        { 
+            // Built before the trace reference is taken.
+            MDwInitParams dwInitParams = new MDwInitParams(driverDir, threeGXmlFile, devInstXmlFile);
+
+            // Initialize C++ side trace object.
+            MDevWizApi.InitializeIntfcTrace(false);
+
+            // Assign provider "trace object" field and "special password" callback field.
+            DeviceEventTraceObject = MDevWizApi.TraceObject;
+            // Must be assigned before Init. Native detection events may call back into
+            // SpecialPasswordSetter.
+            SpecialPasswordHook = SpecialPasswordSetter;
+
+            // A failed Init leaves devWiz at 0, so every public call after that throws through
+            // Check.
+            if ( ! (MDevWizApi.Init(out devWiz, dwInitParams)))
+            {
+                devWiz = 0;
+            }
+
+            // A null monIniFile skips the popup monitor altogether.
+            if ((monIniFile != null) && ( ! (MDevWizApi.StartPopupMonitor(monIniFile, out popMon))))
+            {
+                popMon = 0;
+            }
+        }
+
+        private void ReleaseNative() 
+        {
+            // The popup monitor is stopped before DeInit.
+            int popMonitorHandle = popMon;
+            if (popMonitorHandle != 0)
+            {
+                MDevWizApi.StopPopupMonitor(popMonitorHandle);
+                popMon = 0;
+            }
+            int devwizHandle = devWiz;
+            if (devwizHandle != 0)
+            {
+                MDevWizApi.DeInit(devwizHandle);
+                 devWiz = 0;
+            }
+
+            MDevWizApi.FinalizeIntfcTrace();
+        }
+
+        private void DisposeSelf() 
+        {
+            ((IDisposable)this).Dispose();
+        }
+
+        private void Check()
+        {
+             if (devWiz == 0)
+             {
+                throw new InvalidOperationException("MDevWiz object has been disposed");
+             }
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        protected unsafe bool SpecialPasswordSetter([In] WAN_DEV_DETECT_CALLBACK_STRUCT* deviceEventData)
+        {
+            return MDevWizApi.SetSpecialPassword(devWiz, deviceEventData);
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        public bool PreInstallDrivers(DwDeviceType devType)
+        {
+             Check();
+             return MDevWizApi.PreInstallDrivers(devWiz, devType);
+        }
+
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        public unsafe bool InstallDrivers(DwDeviceType devType, [Out] out MDwDevList devList)
+        {
+            Check();
+            
+            int devListHandle;
+            bool installed;
+            // The delegate is passed to native code together with this object. The call here does
+            // not root it past InstallDrivers.
+            DeviceEventProvider.DetectionCallbackDelegate callback = new DeviceEventProvider.DetectionCallbackDelegate(DeviceEventProvider.DetectionCallback);
+            installed = MDevWizApi.InstallDrivers (devWiz, devType, out devListHandle, callback, this);
+            if (installed)
+            {
+               // The list takes its own trace reference and owns the handle, so the caller must
+               // dispose it.
+               devList = new MDwDevList (devListHandle);
+            }
+            else
+            {
+               devList = null;
+            }
+            return installed;
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        public bool RunDiagnostics(MDwDeviceInfo devInfo, [Out] out MDwQueryDiagInfo diagInfo)
+        {
+             Check();
+             return MDevWizApi.RunDiagnostics(devWiz, devInfo, out diagInfo);
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        public bool CompleteInstall(MDwDeviceInfo devInfo)
+        {
+             Check();
+             return MDevWizApi.CompleteInstall(devWiz, devInfo);
+        }
+
+
+        /// <summary>
+        /// Native handles are released before the base provider is disposed. The finally block
+        /// makes sure the base is disposed even if ReleaseNative throws.
+        /// </summary>
+        protected sealed override void Dispose([MarshalAs(UnmanagedType.U1)] bool b)
+        {
+            if (b)
+            {
+                try
+                {
+                    ReleaseNative();
+                }
+                finally
+                {
+                    base.Dispose(true);
+                }
+            }
+            else
+            {
+                try
+                {
+                    DisposeSelf();
+                }
+                finally
+                {
+                    base.Dispose(false);
+                }
+            }
+        }
+    }
+}
