@@ -8,7 +8,7 @@ namespace QUALALIA.ConflictingApplicationsManagement
     using QUALALIA.BaseServices.LogEngine;
 
     [Serializable]
-    public class ConflictingApplication
+    public partial class ConflictingApplication
     {
         #region builder
 

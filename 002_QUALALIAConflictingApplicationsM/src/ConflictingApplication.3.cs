@@ -4,19 +4,9 @@ namespace QUALALIA.ConflictingApplicationsManagement
     /// Holds the settings of one conflicting application; instances are shared by every
     /// ConflictingApplicationInstanz created for it.
     /// </summary>
-    public class ConflictingApplication
+    public partial class ConflictingApplication
     {
 
-        #region Constructors
-        
-        /// <summary>
-		/// Initializes a new instance of the ConflictingApplication class.
-		/// </summary>
-        public ConflictingApplication()
-        {
-  
-        }
-        #endregion //  Constructors
         #region Properties
         /// <summary>
         /// The Conflicting Application name.
@@ -24,23 +14,6 @@ namespace QUALALIA.ConflictingApplicationsManagement
         public string Name
         {
             get { return name; }
-        }
-        /// <summary>
-        /// The Shutdown behavior for the Conflicting Application.
-        /// </summary>
-        public ApplicationStatus ShutDownBehaviour
-        {
-            // ShutDownBehaviour is the only behaviour that can be changed after construction; it
-            // picks the action in ResolveSimple and the Library path in RestartSimple.
-            get { return shutDownBehaviour; }
-            set { shutDownBehaviour = value; }
-        }
-        /// <summary>
-        /// The Restart behavior for the Conflicting Application.
-        /// </summary>
-        public ApplicationStatus RestartBehaviour
-        {
-            get { return restartBehaviour; }
         }
         /// <summary>
         /// Gets the resolve ConflictingApplication only one resolve is allowed.
@@ -55,7 +28,7 @@ namespace QUALALIA.ConflictingApplicationsManagement
         /// </summary>
         public ApplicationTypes ApplicationType
         {
-            get { return applicationType; }
+            get { return (ApplicationTypes)System.Enum.Parse(typeof(ApplicationTypes), applicationType); }
         }
         /// <summary>
         /// The Conflicting Application can be suspended and resumed.
@@ -76,7 +49,7 @@ namespace QUALALIA.ConflictingApplicationsManagement
         /// </summary>
         public string Library
         {
-            // Write-only; the value goes into fileLocation, which this class never exposes.
+            // Write-only; the value goes into fileLocation, which FileLocation reads.
             set { fileLocation = value; }
         }
 
@@ -89,17 +62,6 @@ namespace QUALALIA.ConflictingApplicationsManagement
             // and writable.
             set { strMessage = value; }
             get { return strMessage; }
-        }
-        /// <summary>
-        /// the ConflictingApplication runtime typ.
-        /// 1: Consider as a process and executes the action with the file name otherwise the name.
-        /// 2: Consider as a service and executes the action with the file name otherwise the name.
-        /// </summary>
-        public RuntimeTyps RuntimeTyp
-        {
-            // Process and Service get their own handling in ConflictingApplicationInstanz; any
-            // other value skips process and service handling.
-            get { return runtimeTyp; }
         }
 
 
@@ -135,16 +97,6 @@ namespace QUALALIA.ConflictingApplicationsManagement
         private string name;
 
         /// <summary>
-        /// ShutdownBehaviour of the conflicting application defined with (yes | no | Time(seconds) | other(call dll)).
-        /// </summary>
-        private ApplicationStatus shutDownBehaviour;
-
-        /// <summary>
-        /// RestartBehaviour of the conflicting application defined with (yes | no | Time(seconds) | other(call dll)).
-        /// </summary>
-        private ApplicationStatus restartBehaviour;
-
-        /// <summary>
         /// Restart the conflicting application only once - ignore if already happen once
         /// </summary>
         private ApplicationStatus resolveOnce;
@@ -158,17 +110,6 @@ namespace QUALALIA.ConflictingApplicationsManagement
         /// The duration of the conflicting application suspense!
         /// </summary>
         private int suspendDuration;
-
-        /// <summary>
-        /// Describes the ApplicationType of the conflicting application (Wlan | Mobile | MobileWlan | Other).
-        /// </summary>
-        private ApplicationTypes applicationType;
-
-        /// <summary>
-        /// Describes the Path of the conflicting application and will be used for starting the process no
-        /// path only the processname in show's that it is a service i.e. wzcsvc.
-        /// </summary>
-        private string fileLocation;
 
         /// <summary>
         /// The strMessage refers to the conflicting application.

@@ -17,7 +17,7 @@ using QUALALIA.BaseServices.LogEngine;
 namespace QUALALIA.ConflictingApplicationsManagement
 {
     [Serializable]
-    public class ConflictingApplications
+    public partial class ConflictingApplications
     {
         #region Constant
 
@@ -195,6 +195,9 @@ namespace QUALALIA.ConflictingApplicationsManagement
             this.buildVersion           = new BuildVersion();
             this.softwareManagement     = SoftwareManagement.AutoManage;
             this.timerTick              = TimerTicks.TICK_10_SECONDS;
+            // Created here so a document with no entries, or a new instance, gives an empty list
+            // rather than null.
+            this.allConflicts           = new List<ConflictingApplication>();
             this.observedConflicts      = new List<ConflictingApplication>();
             this.m_ConflictingApplicationsAlive = new List<ConflictingApplication>();
 
@@ -416,6 +419,11 @@ namespace QUALALIA.ConflictingApplicationsManagement
             set { status = value; }
         }
 
+        /// <summary>
+        /// Each entry is written as a "ConflictingApplication" element inside the list element;
+        /// renaming it breaks reading existing settings.
+        /// </summary>
+        [XmlArrayItem("ConflictingApplication", IsNullable=false)]
         public List<ConflictingApplication> ConflictingApplicationList
         {
             get { return allConflicts; }

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 using QUALALIA.BaseServices.LogEngine;
-using QUALALIA.ConnectionServicesInterface;
 using QUALALIA.UI.CommonDialogs;
 using QUALALIA.BaseServices.DataAccessor;
 

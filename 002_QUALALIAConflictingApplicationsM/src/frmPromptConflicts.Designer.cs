@@ -4,10 +4,8 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 
-using QUALALIA.ConnectionServicesInterface;
 using QUALALIA.BaseServices;
 using QUALALIA.BaseServices.LogEngine;
-using QUALALIA.BaseServices.Platform;
 using QUALALIA.UI.CommonDialogs;
 
 #endregion Using Directives
