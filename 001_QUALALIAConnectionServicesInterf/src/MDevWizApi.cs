@@ -2,8 +2,8 @@ using System;
 using System.Collections;
 using System.Runtime.InteropServices;
 using System.Runtime.CompilerServices;
+using System.Text;
 
-using ATL;
 using Microsoft.Win32;
 
 namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
@@ -19,6 +19,14 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
         /// first, so reads after disposal throw instead of touching freed memory.
         /// </summary>
         private unsafe tagDW_QUERY_DIAG_INFO_V1* nqdi;
+
+        /// <summary>
+        /// Takes ownership of a block the library filled.
+        /// </summary>
+        internal unsafe MDwQueryDiagInfo(tagDW_QUERY_DIAG_INFO_V1* diagInfo)
+        {
+            nqdi = diagInfo;
+        }
 
         /// <summary>
         /// Hands the raw native pointer to interop code in this assembly. The block stays owned by
@@ -163,6 +171,27 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
         /// </summary>
         private unsafe tagDW_INIT_PARAMS_V1* nip;
 
+        /// <summary>
+        /// Paths longer than their 260-byte fields are cut to fit.
+        /// </summary>
+        public unsafe MDwInitParams(string driverDir, string threeGXmlFile, string devInstXmlFile)
+        {
+            nip = (tagDW_INIT_PARAMS_V1*)NativeModule.new4(sizeof(tagDW_INIT_PARAMS_V1));
+            init();
+            CopyPath(driverDir, nip->driverDir);
+            CopyPath(threeGXmlFile, nip->threeGXmlFile);
+            CopyPath(devInstXmlFile, nip->devInstXmlFile);
+        }
+
+        private static unsafe void CopyPath(string path, sbyte* field)
+        {
+            byte[] bytes = Encoding.Default.GetBytes(path ?? String.Empty);
+            for (int i = 0; i < bytes.Length && i < 259; i++)
+            {
+                field[i] = (sbyte)bytes[i];
+            }
+        }
+
         internal unsafe tagDW_INIT_PARAMS_V1* op_Explicit() 
         {
             return (tagDW_INIT_PARAMS_V1*)nip;
@@ -226,6 +255,14 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
         /// Owned native device-info block; null means this wrapper has been disposed.
         /// </summary>
         private unsafe tagDW_DEVICE_INFO_V1* ndi;
+
+        /// <summary>
+        /// Takes ownership of a block the library filled.
+        /// </summary>
+        internal unsafe MDwDeviceInfo(tagDW_DEVICE_INFO_V1* deviceInfo)
+        {
+            ndi = deviceInfo;
+        }
 
         internal unsafe tagDW_DEVICE_INFO_V1* op_Explicit() 
         {
@@ -321,7 +358,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
             if (trace == null)
             {
                // Allocates 28 bytes of raw storage and then constructs the trace object in place.
-               trace_object = (IntfcTrace*)NativeModule.@new((uint)28);
+               trace_object = (IntfcTrace*)NativeModule.new4((uint)28);
                IntfcTrace* created;
                bool constructed = false;
                try
@@ -371,6 +408,158 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
         internal static unsafe IntfcTrace* TraceObject
         {
            get { return trace; }
+        }
+
+        // The calls into the "Device Wizard for 3G Cards" library. Handles are ints, 0 for none.
+
+        private const string DevWizLibrary = "DevWiz";
+
+        [DllImport(DevWizLibrary)]
+        private static extern unsafe bool DwInit(tagDW_INIT_PARAMS_V1* initParams, out int devWiz);
+
+        [DllImport(DevWizLibrary)]
+        private static extern void DwDeInit(int devWiz);
+
+        [DllImport(DevWizLibrary)]
+        private static extern bool DwStartPopupMonitor(string monIniFile, out int popMon);
+
+        [DllImport(DevWizLibrary)]
+        private static extern void DwStopPopupMonitor(int popMon);
+
+        [DllImport(DevWizLibrary)]
+        private static extern bool DwSetupRegistry(string registryKey);
+
+        [DllImport(DevWizLibrary)]
+        private static extern bool DwPreInstallDrivers(int devWiz, DwDeviceType devType);
+
+        [DllImport(DevWizLibrary)]
+        private static extern bool DwInstallDrivers(int devWiz, DwDeviceType devType, out int devList,
+            DeviceEventProvider.DetectionCallbackDelegate callback, IntPtr context);
+
+        [DllImport(DevWizLibrary)]
+        private static extern unsafe bool DwGetFirstDeviceInfo(int devList, tagDW_DEVICE_INFO_V1* devInfo);
+
+        [DllImport(DevWizLibrary)]
+        private static extern unsafe bool DwGetNextDeviceInfo(int devList, tagDW_DEVICE_INFO_V1* devInfo);
+
+        [DllImport(DevWizLibrary)]
+        private static extern void DwCloseDeviceInfoList(int devList);
+
+        [DllImport(DevWizLibrary)]
+        private static extern unsafe bool DwRunDiagnostics(int devWiz, tagDW_DEVICE_INFO_V1* devInfo, tagDW_QUERY_DIAG_INFO_V1* diagInfo);
+
+        [DllImport(DevWizLibrary)]
+        private static extern unsafe bool DwCompleteInstall(int devWiz, tagDW_DEVICE_INFO_V1* devInfo);
+
+        [DllImport(DevWizLibrary)]
+        private static extern unsafe bool DwSetSpecialPassword(int devWiz, WAN_DEV_DETECT_CALLBACK_STRUCT* deviceEventData);
+
+        internal static unsafe bool Init(out int devWiz, MDwInitParams initParams)
+        {
+            return DwInit(initParams.op_Explicit(), out devWiz);
+        }
+
+        internal static void DeInit(int devWiz)
+        {
+            DwDeInit(devWiz);
+        }
+
+        internal static bool StartPopupMonitor(string monIniFile, out int popMon)
+        {
+            return DwStartPopupMonitor(monIniFile, out popMon);
+        }
+
+        internal static void StopPopupMonitor(int popMon)
+        {
+            DwStopPopupMonitor(popMon);
+        }
+
+        /// <summary>
+        /// Creates the product's key under the root and has the library keep its settings there.
+        /// </summary>
+        internal static bool SetupRegistry(RegistryKey root, String companyName, String productName)
+        {
+            using (RegistryKey key = root.CreateSubKey(@"SOFTWARE\" + companyName + @"\" + productName))
+            {
+                return DwSetupRegistry(key.Name);
+            }
+        }
+
+        internal static bool PreInstallDrivers(int devWiz, DwDeviceType devType)
+        {
+            return DwPreInstallDrivers(devWiz, devType);
+        }
+
+        /// <summary>
+        /// The library calls the callback for each device it detects before this returns, with the
+        /// provider as the context.
+        /// </summary>
+        internal static bool InstallDrivers(int devWiz, DwDeviceType devType, out int devList,
+            DeviceEventProvider.DetectionCallbackDelegate callback, DeviceEventFeedbackProvider provider)
+        {
+            GCHandle context = GCHandle.Alloc(provider);
+            try
+            {
+                return DwInstallDrivers(devWiz, devType, out devList, callback, GCHandle.ToIntPtr(context));
+            }
+            finally
+            {
+                context.Free();
+                GC.KeepAlive(callback);
+            }
+        }
+
+        internal static bool GetFirstDeviceInfo(int devList, out MDwDeviceInfo devInfo)
+        {
+            return GetDeviceInfo(devList, true, out devInfo);
+        }
+
+        internal static bool GetNextDeviceInfo(int devList, out MDwDeviceInfo devInfo)
+        {
+            return GetDeviceInfo(devList, false, out devInfo);
+        }
+
+        private static unsafe bool GetDeviceInfo(int devList, bool first, out MDwDeviceInfo devInfo)
+        {
+            tagDW_DEVICE_INFO_V1* info = (tagDW_DEVICE_INFO_V1*)NativeModule.new4(sizeof(tagDW_DEVICE_INFO_V1));
+            info->size = sizeof(tagDW_DEVICE_INFO_V1);
+            if (first ? DwGetFirstDeviceInfo(devList, info) : DwGetNextDeviceInfo(devList, info))
+            {
+                devInfo = new MDwDeviceInfo(info);
+                return true;
+            }
+            NativeModule.delete(info);
+            devInfo = null;
+            return false;
+        }
+
+        internal static void CloseDeviceInfoList(int devList)
+        {
+            DwCloseDeviceInfoList(devList);
+        }
+
+        internal static unsafe bool RunDiagnostics(int devWiz, MDwDeviceInfo devInfo, out MDwQueryDiagInfo diagInfo)
+        {
+            tagDW_QUERY_DIAG_INFO_V1* diag = (tagDW_QUERY_DIAG_INFO_V1*)NativeModule.new4(sizeof(tagDW_QUERY_DIAG_INFO_V1));
+            diag->size = sizeof(tagDW_QUERY_DIAG_INFO_V1);
+            if (DwRunDiagnostics(devWiz, devInfo.op_Explicit(), diag))
+            {
+                diagInfo = new MDwQueryDiagInfo(diag);
+                return true;
+            }
+            NativeModule.delete(diag);
+            diagInfo = null;
+            return false;
+        }
+
+        internal static unsafe bool CompleteInstall(int devWiz, MDwDeviceInfo devInfo)
+        {
+            return DwCompleteInstall(devWiz, devInfo.op_Explicit());
+        }
+
+        internal static unsafe bool SetSpecialPassword(int devWiz, WAN_DEV_DETECT_CALLBACK_STRUCT* deviceEventData)
+        {
+            return DwSetSpecialPassword(devWiz, deviceEventData);
         }
 
         private static unsafe IntfcTrace* trace = (IntfcTrace*)null;

@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
 using System.Threading;
-using ATL;
 
 
 namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper {

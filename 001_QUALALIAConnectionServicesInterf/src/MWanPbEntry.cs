@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using static QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper.NativeModule;
 
 namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
 {
@@ -217,6 +218,16 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
         #endregion Properties
 
         #region Constructors
+        /// <summary>
+        /// A mutable entry of its own; its fields are set through the indexer and disposed with it.
+        /// </summary>
+        public MWanPbEntry()
+        {
+            this.npes = (WAN_PB_ENTRY_STRUCT*)new4(sizeof(WAN_PB_ENTRY_STRUCT));
+            this.immutable = false;
+            this.fields = null;
+            init();
+        }
         #endregion Constructors
 
         #region Private Methods

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using static QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper.NativeModule;
 
 namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
 {

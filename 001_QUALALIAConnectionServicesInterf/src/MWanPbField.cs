@@ -1,4 +1,5 @@
 using System;
+using static QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper.NativeModule;
 
 namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
 {
@@ -116,6 +117,15 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
         #endregion Properties
 
         #region Constructors
+        /// <summary>
+        /// A mutable field of its own, owning its struct and its string.
+        /// </summary>
+        public MWanPbField()
+        {
+            this.npfs = (WAN_PB_FIELD_STRUCT*)new4(sizeof(WAN_PB_FIELD_STRUCT));
+            this.immutable = false;
+            init();
+        }
         #endregion Constructors
 
         #region Private Methods

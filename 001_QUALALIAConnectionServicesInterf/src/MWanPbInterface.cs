@@ -1,4 +1,5 @@
 using System;
+using static QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper.NativeModule;
 
 namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
 {
@@ -62,7 +63,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
             if (trace != null)
             {
                 // The trace's native destructor runs before its storage is freed.
-                IntfcTrace__.__dtor(trace);
+                ReleaseIntfcTrace(trace);
                 delete(trace);
             }
             trace = null;
@@ -91,7 +92,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
             IntfcTrace* allocated = (IntfcTrace*)new4(28);
             try
             {
-                trace = (allocated != null) ? IntfcTrace__.IntfcTrace(allocated, IntfcTraceClass.WAN_TRACE_PHONEBOOK_INTERFACE) : null;
+                trace = (allocated != null) ? InitIntfcTrace(allocated, IntfcTraceClass.WAN_TRACE_PHONEBOOK_INTERFACE) : null;
             }
             catch
             {

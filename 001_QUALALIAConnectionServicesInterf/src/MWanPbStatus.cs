@@ -1,4 +1,5 @@
 using System;
+using static QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper.NativeModule;
 
 namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
 {

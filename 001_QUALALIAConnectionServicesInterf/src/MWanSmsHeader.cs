@@ -1,4 +1,5 @@
 using System;
+using static QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper.NativeModule;
 
 namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
 {
@@ -329,6 +330,15 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
         #endregion Proeprties
 
         #region Constructors
+        /// <summary>
+        /// A header of its own, filled through the setters, for example as the criteria of a read.
+        /// </summary>
+        public MWanSmsHeader()
+        {
+            this.nshs = (WAN_SMS_HEADER_STRUCT*)new4(sizeof(WAN_SMS_HEADER_STRUCT));
+            this.mesgBuffer = null;
+            this.immutable = false;
+        }
         #endregion Constructors
 
         #endregion Public Methods && Constructors

@@ -1,4 +1,5 @@
 using System;
+using static QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper.NativeModule;
 
 namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
 {
@@ -102,6 +103,32 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
 
         #region Constructors
         #endregion Constructors
+
+        #region Internal Methods
+        /// <summary>
+        /// Asks the SDK how much room the matching headers and their texts take, then has it fill
+        /// one chunk: the headers first, the texts they point to after them.
+        /// </summary>
+        internal WAN_RESULT_ENUM Fill(CWanSmsInterface* smsInterface, bool markAsRead)
+        {
+            uint count;
+            WAN_RESULT_ENUM result = MWanSmsInterface.WanSmsReadSize(smsInterface, criteria, out count, out mesgSize);
+            if (result != WAN_RESULT_ENUM.WAN_SUCCESS)
+            {
+                return result;
+            }
+            headerMemSize = count * (uint)sizeof(WAN_SMS_HEADER_STRUCT);
+            chunk = (byte*)new4(headerMemSize + mesgSize);
+            headers = (WAN_SMS_HEADER_STRUCT*)chunk;
+            mesgs = chunk + headerMemSize;
+            result = MWanSmsInterface.WanSmsRead(smsInterface, criteria, markAsRead, headers, count, mesgs, mesgSize);
+            if (result == WAN_RESULT_ENUM.WAN_SUCCESS)
+            {
+                numHeaders = count;
+            }
+            return result;
+        }
+        #endregion Internal Methods
 
         #region Private Methods
         private void Dispose_True()

@@ -1,4 +1,6 @@
 using System;
+using System.Runtime.InteropServices;
+using static QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper.NativeModule;
 
 namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
 {
@@ -48,6 +50,28 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
             // Reads with the second flag false.
             return this.ReadSms(criteria, false);
         }
+
+        /// <summary>
+        /// Reads the headers and texts of the stored messages that match the criteria, a header of
+        /// the caller's own; with markAsRead the SDK marks the unread ones among them read. Result
+        /// tells how the read ended; after a failed read the list is empty.
+        /// </summary>
+        public MWanSmsHeaderList ReadSms(MWanSmsHeader criteria, bool markAsRead)
+        {
+            Check();
+            MWanSmsHeaderList list = new MWanSmsHeaderList(criteria.__ToCType());
+            result = list.Fill(nsi, markAsRead);
+            return list;
+        }
+
+        /// <summary>
+        /// The SMS interface of the WWAN SDK, or null when the SDK has none.
+        /// </summary>
+        public static MWanSmsInterface Open()
+        {
+            CWanSmsInterface* si = WanGetSmsInterface();
+            return (si == null) ? null : new MWanSmsInterface(si);
+        }
         #endregion Public Methods && Constructors
 
         #region Public Field/Internal Property Revealers (only available within this library)
@@ -71,7 +95,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
             {
                 // Runs the trace's native destructor before freeing its memory. Reversing these
                 // two calls would run the destructor on freed memory.
-                IntfcTrace__.__dtor(trace);
+                ReleaseIntfcTrace(trace);
                 delete(trace);
             }
             trace = null;
@@ -104,7 +128,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
             try
             {
                 // A null allocation leaves trace null, and the Dispose code tolerates that.
-                trace = (allocated != null) ? IntfcTrace__.IntfcTrace(allocated, IntfcTraceClass.WAN_TRACE_SMS_INTERFACE) : null;
+                trace = (allocated != null) ? InitIntfcTrace(allocated, IntfcTraceClass.WAN_TRACE_SMS_INTERFACE) : null;
             }
             catch
             {
@@ -114,6 +138,21 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
                 throw;
             }
         }
+
+        #region WWAN SDK
+        private const string WwanSdkLibrary = "WwanSdk";
+
+        [DllImport(WwanSdkLibrary)]
+        private static extern CWanSmsInterface* WanGetSmsInterface();
+
+        [DllImport(WwanSdkLibrary)]
+        internal static extern WAN_RESULT_ENUM WanSmsReadSize(CWanSmsInterface* smsInterface, WAN_SMS_HEADER_STRUCT* criteria,
+            out uint numHeaders, out uint mesgSize);
+
+        [DllImport(WwanSdkLibrary)]
+        internal static extern WAN_RESULT_ENUM WanSmsRead(CWanSmsInterface* smsInterface, WAN_SMS_HEADER_STRUCT* criteria,
+            [MarshalAs(UnmanagedType.U1)] bool markAsRead, WAN_SMS_HEADER_STRUCT* headers, uint numHeaders, byte* mesgs, uint mesgSize);
+        #endregion WWAN SDK
 
         #region Members
         CWanSmsInterface* nsi; // not intended to be used explicitly

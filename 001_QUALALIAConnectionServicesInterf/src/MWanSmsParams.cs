@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 using System.Security;
+using static QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper.NativeModule;
 
 namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
 {
@@ -39,7 +40,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
             WAN_SMS_PARAMS_STRUCT *nsps = this.nsps;
             if (nsps != null)
             {
-                Module1.delete(nsps);
+                delete(nsps);
                 this.nsps = null;
             }
             // The local names are swapped here, but each buffer is freed once and its own field
@@ -47,13 +48,13 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
             byte* emailRelayAddress = this.smscAddress;
             if (emailRelayAddress != null)
             {
-                Module1.awh(emailRelayAddress);
+                deleteArray(emailRelayAddress);
                 this.smscAddress = null;
             }
             smscAddress = this.emailRelayAddress;
             if (smscAddress != null)
             {
-                Module1.awh(smscAddress);
+                deleteArray(smscAddress);
                 this.emailRelayAddress = null;
             }
         }
@@ -94,13 +95,13 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
             byte* numPtr = this.smscAddress;
             if (numPtr != null)
             {
-                Module1.awh(numPtr);
+                deleteArray(numPtr);
                 this.smscAddress = null;
             }
             numPtr = this.emailRelayAddress;
             if (numPtr != null)
             {
-                Module1.awh(numPtr);
+                deleteArray(numPtr);
                 this.emailRelayAddress = null;
             }
         }
@@ -170,7 +171,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
                 WAN_SMS_PARAMS_STRUCT *p = this.nsps;
                 // Builds the string from the pointer at 0x20 and the length at 0x18; the length is
                 // read as unsigned.
-                return Module1.aqz(((int*) ((byte*) p + 0x20))[0], (uint)((int*) ((byte*) p + 0x18))[0]);
+                return NativeModule.PtrToStringAnsi(((int*) ((byte*) p + 0x20))[0], (uint)((int*) ((byte*) p + 0x18))[0]);
             }
         }
 
@@ -180,7 +181,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
             {
                 WAN_SMS_PARAMS_STRUCT *p = this.nsps;
                 // Same layout as the service centre address: pointer at 0x24, length at 0x1c.
-                return Module1.aqz(((int*) ((byte*) p + 0x24))[0], (uint)((int*) ((byte*) p + 0x1c))[0]);
+                return NativeModule.PtrToStringAnsi(((int*) ((byte*) p + 0x24))[0], (uint)((int*) ((byte*) p + 0x1c))[0]);
             }
         }
 		#endregion

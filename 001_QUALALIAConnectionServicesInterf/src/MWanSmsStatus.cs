@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 using System.Security;
+using static QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper.NativeModule;
 
 namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
 {	
@@ -29,7 +30,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
             WAN_SMS_STATUS_STRUCT *nsss = this.nsss;
             if (nsss != null)
             {
-                Module1.delete(nsss);
+                delete(nsss);
                 this.nsss = null;
             }
         }
