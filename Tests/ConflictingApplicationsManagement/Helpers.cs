@@ -221,7 +221,14 @@ namespace QUALALIA.Tests.ConflictingApplicationsManagement
 
         public static void WaitForLog(string text, long logStart)
         {
-            Programs.WaitUntil(() => File.ReadAllText(logFile).Substring((int)logStart).Contains(text));
+            Programs.WaitUntil(() =>
+            {
+                using (FileStream log = new FileStream(logFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                {
+                    log.Seek(logStart, SeekOrigin.Begin);
+                    return new StreamReader(log).ReadToEnd().Contains(text);
+                }
+            });
         }
 
         public static long LogLength()

@@ -15,17 +15,27 @@ namespace QUALALIA.Tests.ConflictingApplicationsManagement
     /// </summary>
     public class ManagerTests : IDisposable
     {
+        private ManagerRun run;
+
         public ManagerTests()
         {
             TestEnvironment.Init();
         }
 
+        /// <summary>
+        /// Ends the client and waits for the manager, so that the next test starts a manager of its own.
+        /// </summary>
         public void Dispose()
         {
-            Programs.Stop("MobileConnect", "conflictingapp", "secondapp");
+            Programs.Stop("MobileConnect");
+            if (run != null)
+            {
+                run.WaitForExit();
+            }
+            Programs.Stop("conflictingapp", "secondapp");
         }
 
-        private static ManagerRun StartWithConflicts(ConflictingAppsMode mode, params string[] programs)
+        private ManagerRun StartWithConflicts(ConflictingAppsMode mode, params string[] programs)
         {
             ConflictingApplication[] entries = new ConflictingApplication[programs.Length];
             for (int i = 0; i < programs.Length; i++)
@@ -34,7 +44,7 @@ namespace QUALALIA.Tests.ConflictingApplicationsManagement
                 entries[i] = Profiles.Entry((i + 1).ToString(), programs[i]);
             }
             Profiles.Write(entries);
-            return new ManagerRun(mode);
+            return run = new ManagerRun(mode);
         }
 
         private static void Check(Form form, string radioButton)
@@ -45,7 +55,7 @@ namespace QUALALIA.Tests.ConflictingApplicationsManagement
         [Fact]
         public void OptionsDialogSolvesAutomatically()
         {
-            ManagerRun run = StartWithConflicts(ConflictingAppsMode.Interactive, "conflictingapp");
+            StartWithConflicts(ConflictingAppsMode.Interactive, "conflictingapp");
 
             ManagerRun.Click(ManagerRun.WaitForDialog<frmConflictManagementOptions>(), "btnOK", f => Check(f, "radioButtonAuto"));
             Programs.WaitUntil(() => !Programs.IsRunning("conflictingapp"));
@@ -58,7 +68,7 @@ namespace QUALALIA.Tests.ConflictingApplicationsManagement
         [Fact]
         public void ManageDialogResolvesTickedAndKeepsUnticked()
         {
-            ManagerRun run = StartWithConflicts(ConflictingAppsMode.Interactive, "conflictingapp", "secondapp");
+            StartWithConflicts(ConflictingAppsMode.Interactive, "conflictingapp", "secondapp");
 
             ManagerRun.Click(ManagerRun.WaitForDialog<frmConflictManagementOptions>(), "btnOK", f => Check(f, "radioButtonManual"));
             ManagerRun.Click(ManagerRun.WaitForDialog<frmManageConflicts>(), "btnOK", f =>
@@ -78,7 +88,7 @@ namespace QUALALIA.Tests.ConflictingApplicationsManagement
         [Fact]
         public void OptionsDialogIgnores()
         {
-            ManagerRun run = StartWithConflicts(ConflictingAppsMode.Interactive, "conflictingapp");
+            StartWithConflicts(ConflictingAppsMode.Interactive, "conflictingapp");
 
             ManagerRun.Click(ManagerRun.WaitForDialog<frmConflictManagementOptions>(), "btnOK", f => Check(f, "radioButtonIgnore"));
             run.WaitForLog("IGNORE ALL CONFLICTS.");
@@ -91,7 +101,7 @@ namespace QUALALIA.Tests.ConflictingApplicationsManagement
         [Fact]
         public void CancelDisablesTheManager()
         {
-            ManagerRun run = StartWithConflicts(ConflictingAppsMode.Interactive, "conflictingapp");
+            StartWithConflicts(ConflictingAppsMode.Interactive, "conflictingapp");
 
             ManagerRun.Click(ManagerRun.WaitForDialog<frmConflictManagementOptions>(), "btnCancel");
             run.WaitForLog("CA Manager is cancelled - user pressed Cancel.");
@@ -107,7 +117,7 @@ namespace QUALALIA.Tests.ConflictingApplicationsManagement
         [InlineData(ConflictingAppsMode.ExternalGUI)]
         public void ManageDialogOpensInTheManualModes(ConflictingAppsMode mode)
         {
-            ManagerRun run = StartWithConflicts(mode, "conflictingapp");
+            StartWithConflicts(mode, "conflictingapp");
 
             ManagerRun.Click(ManagerRun.WaitForDialog<frmManageConflicts>(), "btnOK");
             Programs.WaitUntil(() => !Programs.IsRunning("conflictingapp"));
@@ -119,7 +129,7 @@ namespace QUALALIA.Tests.ConflictingApplicationsManagement
         [Fact]
         public void AutoOnceResolvesWithoutDialog()
         {
-            ManagerRun run = StartWithConflicts(ConflictingAppsMode.AutoOnce, "conflictingapp");
+            StartWithConflicts(ConflictingAppsMode.AutoOnce, "conflictingapp");
 
             Programs.WaitUntil(() => !Programs.IsRunning("conflictingapp"));
             run.EndClient();
@@ -131,11 +141,11 @@ namespace QUALALIA.Tests.ConflictingApplicationsManagement
         [Fact]
         public void ProtocolsChangeTheTickAndStopWithRestart()
         {
-            ManagerRun run = StartWithConflicts(ConflictingAppsMode.AutoOnce, "conflictingapp");
+            StartWithConflicts(ConflictingAppsMode.AutoOnce, "conflictingapp");
             Programs.WaitUntil(() => !Programs.IsRunning("conflictingapp"));
 
             // The manager's own reply stands in the file and is not taken as a new protocol.
-            Programs.WaitUntil(() => ConflictingApplicationCom.ReceiveCAProtocol().Sender == CASender.CASender_CAManager);
+            Programs.WaitUntil(() => ConflictingApplicationCom.ReceiveCAProtocol()?.Sender == CASender.CASender_CAManager);
             Thread.Sleep(2000);
             Assert.Equal(TimerTicks.Second5, Profiles.Read().ConflictingApplicationTimerTick);
             ManagerRun.Send(new ConflictingApplicationProt(CASender.CASender_Installation, CallTimes.CALLTIMES_STOP, false, true, false), TimerTicks.Second10);
@@ -151,7 +161,7 @@ namespace QUALALIA.Tests.ConflictingApplicationsManagement
         [Fact]
         public void ResetProtocolResetsTheDecisions()
         {
-            ManagerRun run = StartWithConflicts(ConflictingAppsMode.AutoOnce, "conflictingapp");
+            StartWithConflicts(ConflictingAppsMode.AutoOnce, "conflictingapp");
             Programs.WaitUntil(() => !Programs.IsRunning("conflictingapp"));
 
             ManagerRun.Send(new ConflictingApplicationProt(CASender.CASender_Installation, CallTimes.CALLTIMES_STOP, true, true, false));
@@ -165,7 +175,7 @@ namespace QUALALIA.Tests.ConflictingApplicationsManagement
         [Fact]
         public void EndingTheClientClosesTheDialogAndDeletesTheProtocol()
         {
-            ManagerRun run = StartWithConflicts(ConflictingAppsMode.Interactive, "conflictingapp");
+            StartWithConflicts(ConflictingAppsMode.Interactive, "conflictingapp");
             Form dialog = ManagerRun.WaitForDialog<frmConflictManagementOptions>();
 
             run.EndClient();
@@ -185,7 +195,7 @@ namespace QUALALIA.Tests.ConflictingApplicationsManagement
             Assert.True(ManagerRun.Start().Join(20000));
             ManagerRun.WaitForLog("MobileConnect process is not running.", logStart);
 
-            ManagerRun run = new ManagerRun(ConflictingAppsMode.AutoOnce);
+            run = new ManagerRun(ConflictingAppsMode.AutoOnce);
             run.WaitForLog("### CA Manager is started.");
             Assert.True(ManagerRun.Start().Join(20000));
             Assert.True(Programs.IsRunning("MobileConnect"));

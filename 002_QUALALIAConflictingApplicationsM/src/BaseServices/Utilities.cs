@@ -21,14 +21,15 @@ namespace QUALALIA.BaseServices
         }
 
         /// <summary>
-        /// Reads the object stored in the file. When the file cannot be read, the given object is
-        /// returned if returnDefaultOnError is set; otherwise the error is thrown.
+        /// Reads the object stored in the file, which another program may have open for writing.
+        /// When the file cannot be read, the given object is returned if returnDefaultOnError is
+        /// set; otherwise the error is thrown.
         /// </summary>
         public static object Deserialize(string fileName, XmlSerializer serializer, object defaultObject, bool returnDefaultOnError)
         {
             try
             {
-                using (StreamReader reader = new StreamReader(fileName))
+                using (StreamReader reader = new StreamReader(new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
                 {
                     return serializer.Deserialize(reader);
                 }

@@ -56,7 +56,8 @@ namespace QUALALIA.BaseServices.LogEngine
         }
 
         /// <summary>
-        /// A log that cannot be written must not stop the caller, so I/O errors are dropped.
+        /// A log that cannot be written must not stop the caller, so I/O errors are dropped. The file
+        /// is shared, so that reading it while the program runs loses no line.
         /// </summary>
         private void Write(TraceLevel level, string text)
         {
@@ -67,7 +68,10 @@ namespace QUALALIA.BaseServices.LogEngine
                 try
                 {
                     Directory.CreateDirectory(Path.GetDirectoryName(fileName));
-                    File.AppendAllText(fileName, line);
+                    using (StreamWriter writer = new StreamWriter(new FileStream(fileName, FileMode.Append, FileAccess.Write, FileShare.ReadWrite)))
+                    {
+                        writer.Write(line);
+                    }
                 }
                 catch (IOException)
                 {
