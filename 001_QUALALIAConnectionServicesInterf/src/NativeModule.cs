@@ -87,13 +87,13 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
         internal static IntfcTrace* InitIntfcTrace(IntfcTrace* trace, IntfcTraceClass traceClass)
         {
             trace->traceClass = traceClass;
-            Trace.WriteLine("trace object created", traceClass.ToString());
+            WriteIntfcTrace(trace, "trace object created");
             return trace;
         }
 
         internal static void ReleaseIntfcTrace(IntfcTrace* trace)
         {
-            Trace.WriteLine("trace object released", trace->traceClass.ToString());
+            WriteIntfcTrace(trace, "trace object released");
             trace->traceClass = IntfcTraceClass.None;
         }
 
