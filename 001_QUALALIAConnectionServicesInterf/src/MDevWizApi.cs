@@ -596,11 +596,11 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
             {
                 MDevWizApi.CloseDeviceInfoList(devInfoHandle);
                 devList = 0;
-            }
 
-            // Gives the trace reference back even if the handle was already 0. Disposing a list
-            // twice therefore decrements the count twice.
-            MDevWizApi.FinalizeIntfcTrace();
+                // Gives the trace reference back with the handle, so disposing a list twice
+                // gives it back once.
+                MDevWizApi.FinalizeIntfcTrace();
+            }
         }
 
         private void DisposeSelf() 
@@ -738,10 +738,10 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
                 init(driverDir, threeGXmlFile, devInstXmlFile, monIniFile);
                 complete = true;
             } finally {
-                // When init throws, the base provider is disposed here because a failed
-                // constructor leaves no object for the caller to dispose.
+                // When init throws, what it took and the base provider are released here because a
+                // failed constructor leaves no object for the caller to dispose.
                 if (!complete) {
-                    base.Dispose(true);
+                    Dispose(true);
                 }
             }
         }
@@ -758,7 +758,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
                 complete = true;
             } finally {
                 if (!complete) {
-                    base.Dispose(true);
+                    Dispose(true);
                 }
             }
         }
@@ -775,8 +775,9 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
 
          private unsafe void init(string driverDir, string threeGXmlFile, string devInstXmlFile, string monIniFile)
         { 
-            // Built before the trace reference is taken.
-            MDwInitParams dwInitParams = new MDwInitParams(driverDir, threeGXmlFile, devInstXmlFile);
+            // Built before the trace reference is taken, and freed when init returns: the library
+            // copies what it needs in Init.
+            using MDwInitParams dwInitParams = new MDwInitParams(driverDir, threeGXmlFile, devInstXmlFile);
 
             // Initialize C++ side trace object.
             MDevWizApi.InitializeIntfcTrace(false);
@@ -801,7 +802,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
             }
         }
 
-        private void ReleaseNative() 
+        private unsafe void ReleaseNative() 
         {
             // The popup monitor is stopped before DeInit.
             int popMonitorHandle = popMon;
@@ -817,7 +818,12 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
                  devWiz = 0;
             }
 
-            MDevWizApi.FinalizeIntfcTrace();
+            // DeviceEventTraceObject is set when init takes the trace reference and cleared by the
+            // base's Dispose, so the reference is given back once.
+            if (DeviceEventTraceObject != null)
+            {
+                MDevWizApi.FinalizeIntfcTrace();
+            }
         }
 
         private void DisposeSelf() 

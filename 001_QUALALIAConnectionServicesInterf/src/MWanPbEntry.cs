@@ -176,10 +176,10 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
                         fields[index] = new MWanPbField((WAN_PB_FIELD_STRUCT*)(npes->fields + index * sizeof(WAN_PB_FIELD_STRUCT)));
                     }
                 }
-                else if (index >= fields.Count)
+                else if (fields == null || (uint)index >= fields.Count)
                 {
-                    // A mutable entry returns only what was assigned. Unassigned slots below Count
-                    // come back as null.
+                    // A mutable entry returns only what was assigned. Unassigned slots below Count,
+                    // like negative indexes, come back as null.
                     return null;
                 }
                 return fields[index];

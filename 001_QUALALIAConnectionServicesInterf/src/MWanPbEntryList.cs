@@ -114,7 +114,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
                         items[index] = new MWanPbEntry(this.pbEntries + index);
                     }
                 }
-                else if (items == null || index >= items.Count)
+                else if (items == null || (uint)index >= items.Count)
                 {
                     return null;
                 }

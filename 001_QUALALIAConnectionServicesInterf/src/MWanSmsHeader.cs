@@ -219,8 +219,12 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
 
                 WAN_SMS_TIME_STRUCT* timestamp = &nshs->msgTimestamp;
                 int year = timestamp->Year;
-                // An all-zero timestamp is treated as "no date", and its year is not expanded.
+                // An all-zero timestamp is treated as "no date" and read as DateTime.MinValue.
                 byte anon1 = (byte)((timestamp->Year == 0 && timestamp->Month == 0 && timestamp->Day == 0 && timestamp->Hour == 0 && timestamp->Minute == 0 && timestamp->Second == 0) ? 1 : 0);
+                if (anon1 != 0)
+                {
+                    return DateTime.MinValue;
+                }
                 if ((anon1 == 0 && year < 100))
                 {
                     // Expands a two-digit year: values below 69 map to the 2000s, and 69 to 99 map

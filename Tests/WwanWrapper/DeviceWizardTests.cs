@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using Microsoft.Win32;
 using QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper;
@@ -73,6 +74,49 @@ namespace QUALALIA.Tests.WwanWrapper
                 Assert.False(wizard.InstallDrivers(DwDeviceType.Pccard, out devices));
                 Assert.Null(devices);
                 Assert.True(wizard.PreInstallDrivers(DwDeviceType.Usb));
+            }
+        }
+
+        [Fact]
+        public void TraceObjectIsReleasedWithItsLastHolderEvenIfOneIsDisposedTwice()
+        {
+            ReleaseCounter released = new ReleaseCounter();
+            Trace.Listeners.Add(released);
+            try
+            {
+                MDevWiz wizard = new MDevWiz(driverDir, "3g.xml", "devinst.xml");
+                MDwDevList devices;
+                Assert.True(wizard.InstallDrivers(DwDeviceType.Usb, out devices));
+                devices.Dispose();
+                devices.Dispose();
+                MDevWiz second = new MDevWiz(driverDir, "3g.xml", "devinst.xml");
+                wizard.Dispose();
+                wizard.Dispose();
+                Assert.Equal(0, released.Count);
+
+                second.Dispose();
+                Assert.Equal(1, released.Count);
+            }
+            finally
+            {
+                Trace.Listeners.Remove(released);
+            }
+        }
+
+        private sealed class ReleaseCounter : TraceListener
+        {
+            public int Count;
+
+            public override void Write(string message)
+            {
+            }
+
+            public override void WriteLine(string message)
+            {
+                if (message.EndsWith("trace object released"))
+                {
+                    Count++;
+                }
             }
         }
     }

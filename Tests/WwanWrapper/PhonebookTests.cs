@@ -37,6 +37,12 @@ namespace QUALALIA.Tests.WwanWrapper
             Assert.Equal(WanPbField.MobileNum, read[2].Type);
             Assert.Equal("+49 30 1234", read[2].FieldString);
             Assert.Null(read[3]);
+            Assert.Null(read[-1]);
+            Assert.Null(list[-1]);
+            using (MWanPbEntry empty = new MWanPbEntry())
+            {
+                Assert.Null(empty[0]);
+            }
 
             list.Dispose();
 

@@ -32,6 +32,8 @@ namespace QUALALIA.Tests.WwanWrapper
         {
             MWanSmsInterface sms = MWanSmsInterface.Open();
             MWanSmsHeader criteria = Criteria(WanSmsStatus.RecUnread);
+            // A header whose timestamp is all zero has no date.
+            Assert.Equal(DateTime.MinValue, criteria.Timestamp);
 
             MWanSmsHeaderList headers = sms.ReadSms(criteria);
 
