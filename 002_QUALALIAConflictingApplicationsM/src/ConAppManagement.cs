@@ -590,7 +590,11 @@ namespace QUALALIA.ConflictingApplicationsManagement
         /// </summary>
         private static void OnTimerTick(Object state) {
 
-            if (formOptions == null && formIndividual == null && formPrompt == null) {
+            // The UI thread sets a form to null when its dialog ends, so each is read once here.
+            frmConflictManagementOptions options = formOptions;
+            frmManageConflicts individual = formIndividual;
+            frmPromptConflicts prompt = formPrompt;
+            if (options == null && individual == null && prompt == null) {
                 return;
             }
 
@@ -600,17 +604,17 @@ namespace QUALALIA.ConflictingApplicationsManagement
             else {
                 // Only one form is closed per tick, checked in the order options, individual,
                 // prompt. Only one modal dialog is open at a time.
-                if (formOptions != null) {
+                if (options != null) {
                     myLogger.Log(TraceLevel.Warning, "### QUALALIA is not running - options GUI form must be closed.");
-                    formOptions.ExternClose();
+                    options.ExternClose();
                 }
-                else if (formIndividual != null) {
+                else if (individual != null) {
                     myLogger.Log(TraceLevel.Warning, "### QUALALIA is not running - individual GUI form must be closed.");
-                    formIndividual.ExternClose();
+                    individual.ExternClose();
                 }
                 else {
                     myLogger.Log(TraceLevel.Warning, "### QUALALIA is not running - prompt GUI form must be closed.");
-                    formPrompt.ExternClose();
+                    prompt.ExternClose();
                 }
             }
         }

@@ -87,12 +87,18 @@ namespace QUALALIA.ConflictingApplicationsManagement
                     if (iConflictingApplication != null)
                     {
                         ConAppManagement.MyLogger.Log(TraceLevel.Info, " Individual CA DLL is available ... ");
-                        iConflictingApplication.Initialize(conApp);
-                        bool isRestart=(bool)iConflictingApplication.Restart(this.processServiceName);
-                        // The plug-in object is disposed after every call; a new one is loaded
-                        // each time.
-                        iConflictingApplication.Dispose();
-                        return isRestart;
+                        try
+                        {
+                            iConflictingApplication.Initialize(conApp);
+                            bool isRestart=(bool)iConflictingApplication.Restart(this.processServiceName);
+                            return isRestart;
+                        }
+                        finally
+                        {
+                            // The plug-in object is disposed after every call, also one that
+                            // throws; a new one is loaded each time.
+                            iConflictingApplication.Dispose();
+                        }
                     }
                     return false;
                 }
@@ -117,19 +123,19 @@ namespace QUALALIA.ConflictingApplicationsManagement
                             try
                             {
                             sc.Start();
-                            // WaitForStatus without a timeout blocks until the service reports
-                            // Running.
-                            sc.WaitForStatus(ServiceControllerStatus.Running);
+                            // A service that does not report Running within the timeout ends in a
+                            // System.ServiceProcess.TimeoutException, a failed restart.
+                            sc.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(30));
                             ConAppManagement.MyLogger.Log( TraceLevel.Info, " The {0} service status is now set to {1}.", sc.ServiceName,
                                 sc.Status.ToString());
                             ConflictingApplications.WriteServiceInfos(sc);
                             }
                             catch (InvalidOperationException ioe)
                             {
-                                // A failed start is only logged; the method still returns true
-                                // below.
+                                // A failed start is a failed restart.
                                 ConAppManagement.MyLogger.Log(TraceLevel.Error, ioe);
                                 ConAppManagement.MyLogger.Log(TraceLevel.Info, " Could not start the {0} service.", sc.ServiceName);
+                                return false;
                             }
 
                         }
@@ -310,11 +316,17 @@ namespace QUALALIA.ConflictingApplicationsManagement
                                     IConflictingApplication iconflictingApp = (IConflictingApplication)this.LoadConflictingApplicationDLL();
                                     if (iconflictingApp != null)
                                     {
-                                        iconflictingApp.Initialize(this.conApp);
-                                        ApplicationStatus stat = (ApplicationStatus)iconflictingApp.Resolve(this.processServiceName);
-                                        ConAppManagement.MyLogger.Log(TraceLevel.Info, " Resolve returned with: {0}. ",stat.ToString());
-                                        iconflictingApp.Dispose();
-                                        return stat;
+                                        try
+                                        {
+                                            iconflictingApp.Initialize(this.conApp);
+                                            ApplicationStatus stat = (ApplicationStatus)iconflictingApp.Resolve(this.processServiceName);
+                                            ConAppManagement.MyLogger.Log(TraceLevel.Info, " Resolve returned with: {0}. ",stat.ToString());
+                                            return stat;
+                                        }
+                                        finally
+                                        {
+                                            iconflictingApp.Dispose();
+                                        }
                                     }
                                     return ApplicationStatus.Error;
 

@@ -886,15 +886,18 @@ namespace QUALALIA.ConflictingApplicationsManagement
                         ca.AppStatus = ApplicationStatus.Error;
                     }
 
-                    // The process arrays are cleared after each entry so the next entry does not
-                    // see stale references. The finally block repeats this for the exit paths.
+                    // The processes are released and their arrays cleared after each entry so the
+                    // next entry does not see stale references. The finally block repeats this for
+                    // the exit paths.
                     if (procsPs1 != null)
                     {
+                        Array.ForEach(procsPs1, process => process.Dispose());
                         Array.Clear(procsPs1, 0, procsPs1.Length);
                         procsPs1 = null;
                     }
                     if (procsPs2 != null)
                     {
+                        Array.ForEach(procsPs2, process => process.Dispose());
                         Array.Clear(procsPs2, 0, procsPs2.Length);
                         procsPs2 = null;
                     }
@@ -914,11 +917,13 @@ namespace QUALALIA.ConflictingApplicationsManagement
                 gService                = null;
                 if (procsPs1 != null)
                 {
+                    Array.ForEach(procsPs1, process => process.Dispose());
                     Array.Clear(procsPs1, 0, procsPs1.Length);
                     procsPs1 = null;
                 }
                 if (procsPs2 != null)
                 {
+                    Array.ForEach(procsPs2, process => process.Dispose());
                     Array.Clear(procsPs2, 0, procsPs2.Length);
                     procsPs2 = null;
                 }

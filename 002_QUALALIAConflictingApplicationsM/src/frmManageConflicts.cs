@@ -118,13 +118,11 @@ namespace QUALALIA.ConflictingApplicationsManagement
                     conKey.Add(caList[i].ParentAppName); // meintein key
                     tmp = caList[i].ParentAppName + " " + caList[i].SubAppName;
                     checkedListBoxProducts.Items.Add(tmp);
-                    allConfAppl.Add(caList[i].ParentAppName);
+                    // btnOK_Click looks names up here by list box index, so each name goes where
+                    // the sorted list box put its text.
+                    allConfAppl.Insert(checkedListBoxProducts.Items.IndexOf(tmp), caList[i].ParentAppName);
                 }
             }
-
-            // btnOK_Click looks names up here by list box index, so this list has to stay in the
-            // same order as the sorted list box.
-            allConfAppl.Sort();
 
             // checked all Items default
             for (int i = 0; i <= checkedListBoxProducts.Items.Count - 1; i++)

@@ -68,14 +68,23 @@ namespace QUALALIA.Tests.ConflictingApplicationsManagement
         [Fact]
         public void ManageDialogResolvesTickedAndKeepsUnticked()
         {
-            StartWithConflicts(ConflictingAppsMode.Interactive, "conflictingapp", "secondapp");
+            // One name begins the other, and the names sort in another order than the listed texts.
+            Programs.Start("conflictingapp");
+            Programs.Start("secondapp");
+            ConflictingApplication first = Profiles.Entry("1", "conflictingapp");
+            first.ParentAppName = "App";
+            first.SubAppName = "Zeta";
+            ConflictingApplication second = Profiles.Entry("2", "secondapp");
+            second.ParentAppName = "App Beta";
+            Profiles.Write(first, second);
+            run = new ManagerRun(ConflictingAppsMode.Interactive);
 
             ManagerRun.Click(ManagerRun.WaitForDialog<frmConflictManagementOptions>(), "btnOK", f => Check(f, "radioButtonManual"));
             ManagerRun.Click(ManagerRun.WaitForDialog<frmManageConflicts>(), "btnOK", f =>
             {
                 CheckedListBox list = (CheckedListBox)f.Controls["checkedListBoxProducts"];
                 Assert.Equal(2, list.CheckedItems.Count);
-                list.SetItemChecked(list.Items.IndexOf("App secondapp "), false);
+                list.SetItemChecked(list.Items.IndexOf("App Beta "), false);
             });
             Programs.WaitUntil(() => !Programs.IsRunning("conflictingapp"));
             run.EndClient();
