@@ -8,7 +8,7 @@ set -euo pipefail
 cd "$(dirname "$0")"
 home=${QUALALIA_HOME:-/tmp/qualalia}
 data=$home/data/
-bin=002_QUALALIAConflictingApplicationsM/bin/Debug/net48
+bin=QUALALIA.ConflictingApplicationsManagement/bin/Debug/net48
 export MONO_REGISTRY_PATH=$home/registry
 
 dotnet build QUALALIA.sln -nologo -v quiet
