@@ -39,12 +39,12 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
 
         private unsafe void ReleaseNative() 
         {
-            // Frees the block at most once: the pointer is nulled after delete, so a second
+            // Frees the block at most once: the pointer is nulled after Free, so a second
             // Dispose does nothing and Check then reports disposal.
             tagDW_QUERY_DIAG_INFO_V1* p = nqdi;
             if (p != (tagDW_QUERY_DIAG_INFO_V1*)null)
             {
-                NativeModule.delete((void*)p);
+                NativeModule.Free((void*)p);
                 nqdi = null;
             }
         }
@@ -176,7 +176,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
         /// </summary>
         public unsafe MDwInitParams(string driverDir, string threeGXmlFile, string devInstXmlFile)
         {
-            nip = (tagDW_INIT_PARAMS_V1*)NativeModule.new4(sizeof(tagDW_INIT_PARAMS_V1));
+            nip = (tagDW_INIT_PARAMS_V1*)NativeModule.Allocate(sizeof(tagDW_INIT_PARAMS_V1));
             init();
             CopyPath(driverDir, nip->driverDir);
             CopyPath(threeGXmlFile, nip->threeGXmlFile);
@@ -208,7 +208,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
             tagDW_INIT_PARAMS_V1* p = (tagDW_INIT_PARAMS_V1*)nip;
             if (p != (tagDW_INIT_PARAMS_V1*)null)
             {
-                NativeModule.delete((void*)p);
+                NativeModule.Free((void*)p);
                 nip = null;
             }
         }
@@ -274,7 +274,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
             tagDW_DEVICE_INFO_V1* p = (tagDW_DEVICE_INFO_V1*)ndi;
             if (p != (tagDW_DEVICE_INFO_V1*)null)
             {
-                NativeModule.delete((void*)p);
+                NativeModule.Free((void*)p);
                 ndi = null;
             }
         }
@@ -358,7 +358,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
             if (trace == null)
             {
                // Allocates 28 bytes of raw storage and then constructs the trace object in place.
-               trace_object = (IntfcTrace*)NativeModule.new4((uint)28);
+               trace_object = (IntfcTrace*)NativeModule.Allocate((uint)28);
                IntfcTrace* created;
                bool constructed = false;
                try
@@ -372,7 +372,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
                   // trace stays null.
                   if (!constructed)
                   {
-                     NativeModule.delete((void*)trace_object);
+                     NativeModule.Free((void*)trace_object);
                   }
                }
                trace = created;
@@ -399,7 +399,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
                {
                   // Releases the native object first, then frees its storage.
                   NativeModule.ReleaseIntfcTrace(ptr);
-                  NativeModule.delete((void*)ptr);
+                  NativeModule.Free((void*)ptr);
                }
                trace = null;
             }
@@ -521,14 +521,14 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
 
         private static unsafe bool GetDeviceInfo(int devList, bool first, out MDwDeviceInfo devInfo)
         {
-            tagDW_DEVICE_INFO_V1* info = (tagDW_DEVICE_INFO_V1*)NativeModule.new4(sizeof(tagDW_DEVICE_INFO_V1));
+            tagDW_DEVICE_INFO_V1* info = (tagDW_DEVICE_INFO_V1*)NativeModule.Allocate(sizeof(tagDW_DEVICE_INFO_V1));
             info->size = sizeof(tagDW_DEVICE_INFO_V1);
             if (first ? DwGetFirstDeviceInfo(devList, info) : DwGetNextDeviceInfo(devList, info))
             {
                 devInfo = new MDwDeviceInfo(info);
                 return true;
             }
-            NativeModule.delete(info);
+            NativeModule.Free(info);
             devInfo = null;
             return false;
         }
@@ -540,14 +540,14 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
 
         internal static unsafe bool RunDiagnostics(int devWiz, MDwDeviceInfo devInfo, out MDwQueryDiagInfo diagInfo)
         {
-            tagDW_QUERY_DIAG_INFO_V1* diag = (tagDW_QUERY_DIAG_INFO_V1*)NativeModule.new4(sizeof(tagDW_QUERY_DIAG_INFO_V1));
+            tagDW_QUERY_DIAG_INFO_V1* diag = (tagDW_QUERY_DIAG_INFO_V1*)NativeModule.Allocate(sizeof(tagDW_QUERY_DIAG_INFO_V1));
             diag->size = sizeof(tagDW_QUERY_DIAG_INFO_V1);
             if (DwRunDiagnostics(devWiz, devInfo.op_Explicit(), diag))
             {
                 diagInfo = new MDwQueryDiagInfo(diag);
                 return true;
             }
-            NativeModule.delete(diag);
+            NativeModule.Free(diag);
             diagInfo = null;
             return false;
         }

@@ -223,7 +223,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
         /// </summary>
         public MWanPbEntry()
         {
-            this.npes = (WAN_PB_ENTRY_STRUCT*)new4(sizeof(WAN_PB_ENTRY_STRUCT));
+            this.npes = (WAN_PB_ENTRY_STRUCT*)Allocate(sizeof(WAN_PB_ENTRY_STRUCT));
             this.immutable = false;
             this.fields = null;
             init();
@@ -258,9 +258,9 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
                 {
                     if (0 != npes->fields)
                     {
-                        deleteArray(npes->fields);
+                        Free(npes->fields);
                     }
-                    delete(npes);
+                    Free(npes);
                 }
             }
             // A null npes is the disposed marker for CheckDisposed.

@@ -176,7 +176,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
             // chunk is freed in both modes.
             if (chunk != null)
             {
-                delete(chunk);
+                Free(chunk);
                 chunk = null;
             }
             // pbEntries is freed as an array only for a mutable list. An immutable list's entries
@@ -185,7 +185,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
             {
                 if (pbEntries != null)
                 {
-                    deleteArray(pbEntries);
+                    Free(pbEntries);
                 }
             }
             this.pbEntries = null;

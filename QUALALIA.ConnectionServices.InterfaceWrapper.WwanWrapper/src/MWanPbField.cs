@@ -122,7 +122,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
         /// </summary>
         public MWanPbField()
         {
-            this.npfs = (WAN_PB_FIELD_STRUCT*)new4(sizeof(WAN_PB_FIELD_STRUCT));
+            this.npfs = (WAN_PB_FIELD_STRUCT*)Allocate(sizeof(WAN_PB_FIELD_STRUCT));
             this.immutable = false;
             init();
         }
@@ -142,9 +142,9 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
                     // A zero pointer means no string was ever set.
                     if (0 != npfs->pFieldString)
                     {
-                        delete(npfs->pFieldString);
+                        Free(npfs->pFieldString);
                     }
-                    delete(npfs);
+                    Free(npfs);
                 }
             }
             // The pointer is cleared in every case, which marks the wrapper as disposed.

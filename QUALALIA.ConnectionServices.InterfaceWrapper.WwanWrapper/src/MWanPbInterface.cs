@@ -64,7 +64,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
             {
                 // The trace's native destructor runs before its storage is freed.
                 ReleaseIntfcTrace(trace);
-                delete(trace);
+                Free(trace);
             }
             trace = null;
         }
@@ -89,7 +89,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
             this.npi = pi;
             result = WAN_RESULT_ENUM.WAN_SUCCESS;
             // Allocates 28 bytes of raw storage, then constructs the trace in place.
-            IntfcTrace* allocated = (IntfcTrace*)new4(28);
+            IntfcTrace* allocated = (IntfcTrace*)Allocate(28);
             try
             {
                 trace = (allocated != null) ? InitIntfcTrace(allocated, IntfcTraceClass.WAN_TRACE_PHONEBOOK_INTERFACE) : null;
@@ -98,7 +98,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
             {
                 // If the trace constructor throws, the raw block is freed so that it does not
                 // leak, and the exception is rethrown.
-                delete(allocated);
+                Free(allocated);
                 throw;
             }
         }

@@ -76,7 +76,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
             // The null check makes repeated Dispose calls harmless.
             if (npps != null)
             {
-                delete(npps);
+                Free(npps);
                 npps = null;
             }
         }

@@ -125,8 +125,8 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
         {
             if (npss != null)
             {
-                // Clearing the pointer after delete keeps a second Dispose from freeing it twice.
-                delete(npss);
+                // Clearing the pointer after Free keeps a second Dispose from freeing it twice.
+                Free(npss);
                 npss = null;
             }
         }

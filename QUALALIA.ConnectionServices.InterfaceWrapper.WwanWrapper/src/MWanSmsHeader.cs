@@ -339,7 +339,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
         /// </summary>
         public MWanSmsHeader()
         {
-            this.nshs = (WAN_SMS_HEADER_STRUCT*)new4(sizeof(WAN_SMS_HEADER_STRUCT));
+            this.nshs = (WAN_SMS_HEADER_STRUCT*)Allocate(sizeof(WAN_SMS_HEADER_STRUCT));
             this.mesgBuffer = null;
             this.immutable = false;
         }
@@ -382,14 +382,14 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
                 {
                     // A null nshs is the disposed marker, so it is cleared even when nothing is
                     // freed.
-                    delete(nshs);
+                    Free(nshs);
                 }
             }
             nshs = null;
             if (mesgBuffer != null)
             {
                 // mesgBuffer is released whether or not the header owns its struct.
-                deleteArray(mesgBuffer);
+                Free(mesgBuffer);
             }
             mesgBuffer = null;
         }

@@ -118,7 +118,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
                 return result;
             }
             headerMemSize = count * (uint)sizeof(WAN_SMS_HEADER_STRUCT);
-            chunk = (byte*)new4(headerMemSize + mesgSize);
+            chunk = (byte*)Allocate(headerMemSize + mesgSize);
             headers = (WAN_SMS_HEADER_STRUCT*)chunk;
             mesgs = chunk + headerMemSize;
             result = MWanSmsInterface.WanSmsRead(smsInterface, criteria, markAsRead, headers, count, mesgs, mesgSize);
@@ -157,7 +157,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
             // separately.
             if (chunk != null)
             {
-                delete(chunk);
+                Free(chunk);
                 chunk = null;
             }
         }

@@ -96,7 +96,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
                 // Runs the trace's native destructor before freeing its memory. Reversing these
                 // two calls would run the destructor on freed memory.
                 ReleaseIntfcTrace(trace);
-                delete(trace);
+                Free(trace);
             }
             trace = null;
         }
@@ -124,7 +124,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
             this.nsi = si;
             result = WAN_RESULT_ENUM.WAN_SUCCESS;
             // Allocates 28 bytes of raw storage for the trace, which is then constructed in place.
-            IntfcTrace* allocated = (IntfcTrace*)new4(28);
+            IntfcTrace* allocated = (IntfcTrace*)Allocate(28);
             try
             {
                 // A null allocation leaves trace null, and the Dispose code tolerates that.
@@ -134,7 +134,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
             {
                 // If construction throws, the raw block is freed so that it does not leak, and the
                 // exception is rethrown.
-                delete(allocated);
+                Free(allocated);
                 throw;
             }
         }

@@ -40,7 +40,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
             WAN_SMS_PARAMS_STRUCT *nsps = this.nsps;
             if (nsps != null)
             {
-                delete(nsps);
+                Free(nsps);
                 this.nsps = null;
             }
             // The local names are swapped here, but each buffer is freed once and its own field
@@ -48,13 +48,13 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
             byte* emailRelayAddress = this.smscAddress;
             if (emailRelayAddress != null)
             {
-                deleteArray(emailRelayAddress);
+                Free(emailRelayAddress);
                 this.smscAddress = null;
             }
             smscAddress = this.emailRelayAddress;
             if (smscAddress != null)
             {
-                deleteArray(smscAddress);
+                Free(smscAddress);
                 this.emailRelayAddress = null;
             }
         }
@@ -95,13 +95,13 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
             byte* numPtr = this.smscAddress;
             if (numPtr != null)
             {
-                deleteArray(numPtr);
+                Free(numPtr);
                 this.smscAddress = null;
             }
             numPtr = this.emailRelayAddress;
             if (numPtr != null)
             {
-                deleteArray(numPtr);
+                Free(numPtr);
                 this.emailRelayAddress = null;
             }
         }

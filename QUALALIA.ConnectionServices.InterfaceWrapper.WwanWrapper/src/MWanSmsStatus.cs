@@ -30,7 +30,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
             WAN_SMS_STATUS_STRUCT *nsss = this.nsss;
             if (nsss != null)
             {
-                delete(nsss);
+                Free(nsss);
                 this.nsss = null;
             }
         }

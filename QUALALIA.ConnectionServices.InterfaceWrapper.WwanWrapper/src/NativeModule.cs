@@ -6,14 +6,14 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
 {
     /// <summary>
     /// Unmanaged memory, ANSI strings and trace objects for the wrapper's native structs. Every block
-    /// comes from new4 and goes back through delete or deleteArray, whichever owner frees it.
+    /// comes from Allocate and goes back through Free, whichever owner frees it.
     /// </summary>
     internal static unsafe class NativeModule
     {
         /// <summary>
         /// Allocates a zero-filled block of unmanaged memory.
         /// </summary>
-        internal static void* new4(long size)
+        internal static void* Allocate(long size)
         {
             byte* block = (byte*)Marshal.AllocHGlobal((IntPtr)size);
             for (long i = 0; i < size; i++)
@@ -23,27 +23,17 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
             return block;
         }
 
-        internal static void delete(void* block)
+        internal static void Free(void* block)
         {
-            delete((nint)block);
+            Free((nint)block);
         }
 
-        internal static void delete(nint block)
+        internal static void Free(nint block)
         {
             if (block != 0)
             {
                 Marshal.FreeHGlobal(block);
             }
-        }
-
-        internal static void deleteArray(void* block)
-        {
-            delete((nint)block);
-        }
-
-        internal static void deleteArray(nint block)
-        {
-            delete(block);
         }
 
         /// <summary>
@@ -71,7 +61,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
         /// </summary>
         internal static int StringToFixedLengthStringAnsi(this string value, nint* field)
         {
-            delete(*field);
+            Free(*field);
             *field = Marshal.StringToHGlobalAnsi(value);
             int length = 0;
             while (*field != 0 && ((byte*)*field)[length] != 0)

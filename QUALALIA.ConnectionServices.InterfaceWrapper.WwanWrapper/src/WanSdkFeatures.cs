@@ -67,9 +67,9 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
                 // holds its pointer.
                 if (0 != nwsf->sierraHpPowerApi)
                 {
-                    delete(nwsf->sierraHpPowerApi);
+                    Free(nwsf->sierraHpPowerApi);
                 }
-                delete(nwsf);
+                Free(nwsf);
                 nwsf = null;
             }
         }
@@ -98,7 +98,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
         }
 
         #region Members
-        WAN_SDK_FEATURES_STRUCT* nwsf = (WAN_SDK_FEATURES_STRUCT*)new4(sizeof(WAN_SDK_FEATURES_STRUCT));
+        WAN_SDK_FEATURES_STRUCT* nwsf = (WAN_SDK_FEATURES_STRUCT*)Allocate(sizeof(WAN_SDK_FEATURES_STRUCT));
         #endregion Members
 
     }
