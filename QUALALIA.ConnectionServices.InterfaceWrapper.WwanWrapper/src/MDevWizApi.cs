@@ -32,7 +32,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
         /// Hands the raw native pointer to interop code in this assembly. The block stays owned by
         /// this wrapper, so callers must not free it or keep it past Dispose.
         /// </summary>
-        internal unsafe tagDW_QUERY_DIAG_INFO_V1* op_Explicit() 
+        internal unsafe tagDW_QUERY_DIAG_INFO_V1* __ToCType() 
         {
             return (tagDW_QUERY_DIAG_INFO_V1*)nqdi;
         }
@@ -192,7 +192,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
             }
         }
 
-        internal unsafe tagDW_INIT_PARAMS_V1* op_Explicit() 
+        internal unsafe tagDW_INIT_PARAMS_V1* __ToCType() 
         {
             return (tagDW_INIT_PARAMS_V1*)nip;
         }
@@ -264,7 +264,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
             ndi = deviceInfo;
         }
 
-        internal unsafe tagDW_DEVICE_INFO_V1* op_Explicit() 
+        internal unsafe tagDW_DEVICE_INFO_V1* __ToCType() 
         {
             return (tagDW_DEVICE_INFO_V1*)ndi;
         }
@@ -456,7 +456,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
 
         internal static unsafe bool Init(out int devWiz, MDwInitParams initParams)
         {
-            return DwInit(initParams.op_Explicit(), out devWiz);
+            return DwInit(initParams.__ToCType(), out devWiz);
         }
 
         internal static void DeInit(int devWiz)
@@ -542,7 +542,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
         {
             tagDW_QUERY_DIAG_INFO_V1* diag = (tagDW_QUERY_DIAG_INFO_V1*)NativeModule.Allocate(sizeof(tagDW_QUERY_DIAG_INFO_V1));
             diag->size = sizeof(tagDW_QUERY_DIAG_INFO_V1);
-            if (DwRunDiagnostics(devWiz, devInfo.op_Explicit(), diag))
+            if (DwRunDiagnostics(devWiz, devInfo.__ToCType(), diag))
             {
                 diagInfo = new MDwQueryDiagInfo(diag);
                 return true;
@@ -554,7 +554,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
 
         internal static unsafe bool CompleteInstall(int devWiz, MDwDeviceInfo devInfo)
         {
-            return DwCompleteInstall(devWiz, devInfo.op_Explicit());
+            return DwCompleteInstall(devWiz, devInfo.__ToCType());
         }
 
         internal static unsafe bool SetSpecialPassword(int devWiz, WAN_DEV_DETECT_CALLBACK_STRUCT* deviceEventData)
