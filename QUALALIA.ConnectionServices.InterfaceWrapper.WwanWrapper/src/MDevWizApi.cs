@@ -34,17 +34,16 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
         /// </summary>
         internal unsafe tagDW_QUERY_DIAG_INFO_V1* __ToCType() 
         {
-            return (tagDW_QUERY_DIAG_INFO_V1*)nqdi;
+            return nqdi;
         }
 
         private unsafe void ReleaseNative() 
         {
             // Frees the block at most once: the pointer is nulled after Free, so a second
             // Dispose does nothing and Check then reports disposal.
-            tagDW_QUERY_DIAG_INFO_V1* p = nqdi;
-            if (p != (tagDW_QUERY_DIAG_INFO_V1*)null)
+            if (nqdi != null)
             {
-                NativeModule.Free((void*)p);
+                NativeModule.Free(nqdi);
                 nqdi = null;
             }
         }
@@ -72,7 +71,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
            {
                Check();
                // The manufacturer text starts 4 bytes in, right after the leading 4-byte field.
-               return Marshal.PtrToStringAnsi((IntPtr)((void *)((nint)nqdi + 4L)));
+               return Marshal.PtrToStringAnsi((nint)nqdi + 4);
            }
         }
 
@@ -82,7 +81,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
            {
                Check();
                // 260 - 4 = 256 bytes are set aside for the manufacturer field.
-               return Marshal.PtrToStringAnsi((IntPtr)((void *)((nint)nqdi + 260L)));
+               return Marshal.PtrToStringAnsi((nint)nqdi + 260);
            }
         }
             
@@ -92,7 +91,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
            {
                Check();
                // 516 - 260 = 256 bytes are set aside for the modem field.
-               return Marshal.PtrToStringAnsi((IntPtr)((void *)((nint)nqdi + 516L)));
+               return Marshal.PtrToStringAnsi((nint)nqdi + 516);
            }
         }
 
@@ -102,7 +101,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
            {
                Check();
                // 772 - 516 = 256 bytes are set aside for the IMEI field.
-               return Marshal.PtrToStringAnsi((IntPtr)((void *)((nint)nqdi + 772L)));
+               return Marshal.PtrToStringAnsi((nint)nqdi + 772);
            }
         }
                 
@@ -112,7 +111,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
            {
                Check();
                // 900 - 772 = 128 bytes are set aside for the revision field.
-               return Marshal.PtrToStringAnsi((IntPtr)((void *)((nint)nqdi + 900L)));
+               return Marshal.PtrToStringAnsi((nint)nqdi + 900);
            }
         }
 
@@ -122,18 +121,17 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
            {
                Check();
                // 1028 - 900 = 128 bytes are set aside for the build-date field.
-               return Marshal.PtrToStringAnsi((IntPtr)((void *)((nint)nqdi + 1028L)));
+               return Marshal.PtrToStringAnsi((nint)nqdi + 1028);
            }
         }
 
         public unsafe bool Opened
         {
-           [return: MarshalAs(UnmanagedType.U1)]
            get {
                Check();
                // Reads a 4-byte int at offset 1156, just after the 128-byte sub number that starts
                // at 1028. Any nonzero value counts as true.
-               return *((int*)((nint)nqdi + 1156L)) != 0 ;
+               return *(int*)((byte*)nqdi + 1156) != 0;
             }
         }
 
@@ -141,9 +139,9 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
         /// Passing true frees the native block. Passing false goes through the public Dispose,
         /// which also ends up freeing it and suppresses finalization.
         /// </summary>
-        protected void Dispose([MarshalAs(UnmanagedType.U1)] bool b)
+        protected void Dispose(bool disposing)
         {
-            if (b)
+            if (disposing)
             {
                 ReleaseNative();
             }
@@ -194,21 +192,20 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
 
         internal unsafe tagDW_INIT_PARAMS_V1* __ToCType() 
         {
-            return (tagDW_INIT_PARAMS_V1*)nip;
+            return nip;
         }
 
         private unsafe void init() 
         {
-           *(int *)nip = 0x314;
-           *(int *)((nint)nip + 4L) = 0;
+           nip->size = sizeof(tagDW_INIT_PARAMS_V1);
+           nip->flags = 0;
         }
 
         private unsafe void ReleaseNative() 
         {
-            tagDW_INIT_PARAMS_V1* p = (tagDW_INIT_PARAMS_V1*)nip;
-            if (p != (tagDW_INIT_PARAMS_V1*)null)
+            if (nip != null)
             {
-                NativeModule.Free((void*)p);
+                NativeModule.Free(nip);
                 nip = null;
             }
         }
@@ -226,9 +223,9 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
             }
         }
 
-        protected void Dispose([MarshalAs(UnmanagedType.U1)] bool b)
+        protected void Dispose(bool disposing)
         {
-            if (b)
+            if (disposing)
             {
                 ReleaseNative();
             }
@@ -266,15 +263,14 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
 
         internal unsafe tagDW_DEVICE_INFO_V1* __ToCType() 
         {
-            return (tagDW_DEVICE_INFO_V1*)ndi;
+            return ndi;
         }
 
         private unsafe void ReleaseNative() 
         {
-            tagDW_DEVICE_INFO_V1* p = (tagDW_DEVICE_INFO_V1*)ndi;
-            if (p != (tagDW_DEVICE_INFO_V1*)null)
+            if (ndi != null)
             {
-                NativeModule.Free((void*)p);
+                NativeModule.Free(ndi);
                 ndi = null;
             }
         }
@@ -298,7 +294,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
            {
                Check();
                // The hardware id starts 4 bytes in, after the leading int.
-               return Marshal.PtrToStringAnsi((IntPtr)((void *)((nint)ndi + 4L)));
+               return Marshal.PtrToStringAnsi((nint)ndi + 4);
            }
         }
             
@@ -308,7 +304,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
            {
                Check();
                // 516 - 4 = 512 bytes are set aside for the hardware id.
-               return Marshal.PtrToStringAnsi((IntPtr)((void *)((nint)ndi + 516L)));
+               return Marshal.PtrToStringAnsi((nint)ndi + 516);
            }
         }
 
@@ -318,13 +314,13 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
            {
                Check();
                // 1028 - 516 = 512 bytes are set aside for the friendly name.
-               return Marshal.PtrToStringAnsi((IntPtr)((void *)((nint)ndi + 1028L)));
+               return Marshal.PtrToStringAnsi((nint)ndi + 1028);
            }
         }
 
-        protected void Dispose([MarshalAs(UnmanagedType.U1)] bool b)
+        protected void Dispose(bool disposing)
         {
-            if (b)
+            if (disposing)
             {
                 ReleaseNative();
             }
@@ -352,18 +348,18 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
         /// Creates the trace object on first use. A static initialization creates it without taking
         /// a reference, so it stays alive until the count returns to zero.
         /// </summary>
-        public static unsafe void InitializeIntfcTrace([MarshalAs(UnmanagedType.U1)] bool is_static_initialization) 
+        public static unsafe void InitializeIntfcTrace(bool is_static_initialization) 
         {
             IntfcTrace* trace_object;
             if (trace == null)
             {
                // Allocates 28 bytes of raw storage and then constructs the trace object in place.
-               trace_object = (IntfcTrace*)NativeModule.Allocate((uint)28);
+               trace_object = (IntfcTrace*)NativeModule.Allocate(sizeof(IntfcTrace));
                IntfcTrace* created;
                bool constructed = false;
                try
                {
-                  created = (trace_object != (IntfcTrace*)null) ? (IntfcTrace*)NativeModule.InitIntfcTrace(trace_object, IntfcTraceClass.DevWiz) : null;
+                  created = (trace_object != null) ? NativeModule.InitIntfcTrace(trace_object, IntfcTraceClass.DevWiz) : null;
                   constructed = true;
                }
                finally
@@ -372,7 +368,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
                   // trace stays null.
                   if (!constructed)
                   {
-                     NativeModule.Free((void*)trace_object);
+                     NativeModule.Free(trace_object);
                   }
                }
                trace = created;
@@ -381,7 +377,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
             // one FinalizeIntfcTrace call.
             if (!is_static_initialization)
             {
-               refcnt = refcnt + 1;
+               refcnt++;
             }
         }
 
@@ -391,15 +387,14 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
         /// </summary>
         public static unsafe void FinalizeIntfcTrace() 
         {
-            refcnt = refcnt - 1;
+            refcnt--;
             if (refcnt == 0)
             {
-               IntfcTrace* ptr = trace;
-               if (ptr != (IntfcTrace*)null)
+               if (trace != null)
                {
                   // Releases the native object first, then frees its storage.
-                  NativeModule.ReleaseIntfcTrace(ptr);
-                  NativeModule.Free((void*)ptr);
+                  NativeModule.ReleaseIntfcTrace(trace);
+                  NativeModule.Free(trace);
                }
                trace = null;
             }
@@ -562,7 +557,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
             return DwSetSpecialPassword(devWiz, deviceEventData);
         }
 
-        private static unsafe IntfcTrace* trace = (IntfcTrace*)null;
+        private static unsafe IntfcTrace* trace = null;
         private static int refcnt = 0;
     }
 
@@ -591,10 +586,9 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
 
         private void ReleaseNative() 
         {
-            int devInfoHandle = devList;
-            if (devInfoHandle != 0)
+            if (devList != 0)
             {
-                MDevWizApi.CloseDeviceInfoList(devInfoHandle);
+                MDevWizApi.CloseDeviceInfoList(devList);
                 devList = 0;
 
                 // Gives the trace reference back with the handle, so disposing a list twice
@@ -616,15 +610,13 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
              }
         }
 
-        [return: MarshalAs(UnmanagedType.U1)]
-        private bool GetFirstDeviceInfo([Out] out MDwDeviceInfo devInfo)
+        private bool GetFirstDeviceInfo(out MDwDeviceInfo devInfo)
         {
             Check();
             return MDevWizApi.GetFirstDeviceInfo(devList, out devInfo);
         }
 
-        [return: MarshalAs(UnmanagedType.U1)]
-        private bool GetNextDeviceInfo([Out] out MDwDeviceInfo devInfo)
+        private bool GetNextDeviceInfo(out MDwDeviceInfo devInfo)
         {
             Check();
             return MDevWizApi.GetNextDeviceInfo(devList, out devInfo);
@@ -636,20 +628,18 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
         /// </summary>
         private void FillDeviceInfoList()
         {
-            MDwDeviceInfo devInfo = null;
-            bool b;
-            if (! (listFilled))
+            MDwDeviceInfo devInfo;
+            if (!listFilled)
             {
-               if ((GetFirstDeviceInfo(out devInfo)))
+               if (GetFirstDeviceInfo(out devInfo))
                {
                    do
                    {
                       // The first device is added before the loop runs GetNext, so a list with one
                       // device gives Count 1.
                       managedDevList.Add(devInfo);
-                      b = GetNextDeviceInfo(out devInfo);
                    }
-                   while (b);
+                   while (GetNextDeviceInfo(out devInfo));
                }
             }
             // The flag is set even when GetFirst finds nothing, so an empty list is not enumerated
@@ -682,9 +672,9 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
                return (MDwDeviceInfo)managedDevList[index];
             }
         }
-        protected void Dispose([MarshalAs(UnmanagedType.U1)] bool b)
+        protected void Dispose(bool disposing)
         {
-            if (b)
+            if (disposing)
             {
                 ReleaseNative();
             }
@@ -728,7 +718,6 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
         /// </param>
         [CLSCompliant(false)]
         public MDevWiz(string driverDir, string threeGXmlFile, string devInstXmlFile, string monIniFile) 
-        : base() 
         {
             devWiz = 0;
             popMon = 0;
@@ -747,7 +736,6 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
         }
 
         public MDevWiz(string driverDir, string threeGXmlFile, string devInstXmlFile) 
-        : base()
         {
             devWiz = 0;
             popMon = 0;
@@ -764,7 +752,6 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
         }
 
 
-        [return: MarshalAs(UnmanagedType.U1)]
         public static bool SetupRegistry(RegistryKey root, String companyName, String productName)
         {
             // Static initialization takes no reference, so the trace object it creates stays alive
@@ -790,13 +777,13 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
 
             // A failed Init leaves devWiz at 0, so every public call after that throws through
             // Check.
-            if ( ! (MDevWizApi.Init(out devWiz, dwInitParams)))
+            if (!MDevWizApi.Init(out devWiz, dwInitParams))
             {
                 devWiz = 0;
             }
 
             // A null monIniFile skips the popup monitor altogether.
-            if ((monIniFile != null) && ( ! (MDevWizApi.StartPopupMonitor(monIniFile, out popMon))))
+            if (monIniFile != null && !MDevWizApi.StartPopupMonitor(monIniFile, out popMon))
             {
                 popMon = 0;
             }
@@ -805,16 +792,14 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
         private unsafe void ReleaseNative() 
         {
             // The popup monitor is stopped before DeInit.
-            int popMonitorHandle = popMon;
-            if (popMonitorHandle != 0)
+            if (popMon != 0)
             {
-                MDevWizApi.StopPopupMonitor(popMonitorHandle);
+                MDevWizApi.StopPopupMonitor(popMon);
                 popMon = 0;
             }
-            int devwizHandle = devWiz;
-            if (devwizHandle != 0)
+            if (devWiz != 0)
             {
-                MDevWizApi.DeInit(devwizHandle);
+                MDevWizApi.DeInit(devWiz);
                  devWiz = 0;
             }
 
@@ -839,13 +824,11 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
              }
         }
 
-        [return: MarshalAs(UnmanagedType.U1)]
-        protected unsafe bool SpecialPasswordSetter([In] WAN_DEV_DETECT_CALLBACK_STRUCT* deviceEventData)
+        protected unsafe bool SpecialPasswordSetter(WAN_DEV_DETECT_CALLBACK_STRUCT* deviceEventData)
         {
             return MDevWizApi.SetSpecialPassword(devWiz, deviceEventData);
         }
 
-        [return: MarshalAs(UnmanagedType.U1)]
         public bool PreInstallDrivers(DwDeviceType devType)
         {
              Check();
@@ -853,22 +836,20 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
         }
 
 
-        [return: MarshalAs(UnmanagedType.U1)]
-        public unsafe bool InstallDrivers(DwDeviceType devType, [Out] out MDwDevList devList)
+        public unsafe bool InstallDrivers(DwDeviceType devType, out MDwDevList devList)
         {
             Check();
             
             int devListHandle;
-            bool installed;
             // The delegate is passed to native code together with this object. The call here does
             // not root it past InstallDrivers.
             DeviceEventProvider.DetectionCallbackDelegate callback = new DeviceEventProvider.DetectionCallbackDelegate(DeviceEventProvider.DetectionCallback);
-            installed = MDevWizApi.InstallDrivers (devWiz, devType, out devListHandle, callback, this);
+            bool installed = MDevWizApi.InstallDrivers(devWiz, devType, out devListHandle, callback, this);
             if (installed)
             {
                // The list takes its own trace reference and owns the handle, so the caller must
                // dispose it.
-               devList = new MDwDevList (devListHandle);
+               devList = new MDwDevList(devListHandle);
             }
             else
             {
@@ -877,14 +858,12 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
             return installed;
         }
 
-        [return: MarshalAs(UnmanagedType.U1)]
-        public bool RunDiagnostics(MDwDeviceInfo devInfo, [Out] out MDwQueryDiagInfo diagInfo)
+        public bool RunDiagnostics(MDwDeviceInfo devInfo, out MDwQueryDiagInfo diagInfo)
         {
              Check();
              return MDevWizApi.RunDiagnostics(devWiz, devInfo, out diagInfo);
         }
 
-        [return: MarshalAs(UnmanagedType.U1)]
         public bool CompleteInstall(MDwDeviceInfo devInfo)
         {
              Check();
@@ -896,9 +875,9 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
         /// Native handles are released before the base provider is disposed. The finally block
         /// makes sure the base is disposed even if ReleaseNative throws.
         /// </summary>
-        protected sealed override void Dispose([MarshalAs(UnmanagedType.U1)] bool b)
+        protected sealed override void Dispose(bool disposing)
         {
-            if (b)
+            if (disposing)
             {
                 try
                 {
