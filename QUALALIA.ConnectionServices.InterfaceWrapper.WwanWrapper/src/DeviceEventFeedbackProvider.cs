@@ -10,7 +10,6 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
     [CLSCompliant(false)]
     public abstract unsafe class DeviceEventFeedbackProvider : IDisposable
     {
-        [return: MarshalAs(UnmanagedType.U1)]
         internal delegate bool SpecialPasswordHookDelegate(WAN_DEV_DETECT_CALLBACK_STRUCT* deviceEventData);
 
         internal IntfcTrace* DeviceEventTraceObject { get; set; }
@@ -34,7 +33,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
         /// <summary>
         /// Drops the trace object and the hook, so no later event reaches a disposed object.
         /// </summary>
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        protected virtual void Dispose(bool disposing)
         {
             DeviceEventTraceObject = null;
             SpecialPasswordHook = null;
@@ -51,7 +50,6 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
         [return: MarshalAs(UnmanagedType.U1)]
         internal delegate bool DetectionCallbackDelegate(IntPtr context, WAN_DEV_DETECT_CALLBACK_STRUCT* deviceEventData);
 
-        [return: MarshalAs(UnmanagedType.U1)]
         internal static bool DetectionCallback(IntPtr context, WAN_DEV_DETECT_CALLBACK_STRUCT* deviceEventData)
         {
             DeviceEventFeedbackProvider provider = (DeviceEventFeedbackProvider)GCHandle.FromIntPtr(context).Target;

@@ -103,7 +103,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
             get
             {
                 CheckDisposed();
-                return (UInt32)this.npes->entryIndex;
+                return this.npes->entryIndex;
             }
             set
             {
@@ -124,7 +124,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
                 CheckDisposed();
                 if (immutable)
                 {
-                    return (UInt32) this.npes->numFields;
+                    return this.npes->numFields;
                 }
                 else if (fields != null)
                 {
@@ -147,7 +147,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
                 {
                     // An immutable entry indexes the native field array. Out-of-range or negative
                     // indexes (negatives cast to large uint) return null.
-                    uint count = (UInt32)npes->numFields;
+                    uint count = npes->numFields;
 
                     // Validate the given index is in range
                     if ((uint)index >= count)

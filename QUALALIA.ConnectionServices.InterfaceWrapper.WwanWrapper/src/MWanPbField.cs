@@ -94,7 +94,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
             get
             {
                 CheckDisposed();
-                return (UInt32)this.npfs->fieldIndex;
+                return this.npfs->fieldIndex;
             }
             set
             {

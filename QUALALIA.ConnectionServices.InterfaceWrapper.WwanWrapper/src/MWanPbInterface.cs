@@ -89,7 +89,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
             this.npi = pi;
             result = WAN_RESULT_ENUM.WAN_SUCCESS;
             // Allocates 28 bytes of raw storage, then constructs the trace in place.
-            IntfcTrace* allocated = (IntfcTrace*)Allocate(28);
+            IntfcTrace* allocated = (IntfcTrace*)Allocate(sizeof(IntfcTrace));
             try
             {
                 trace = (allocated != null) ? InitIntfcTrace(allocated, IntfcTraceClass.WAN_TRACE_PHONEBOOK_INTERFACE) : null;

@@ -43,7 +43,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
         {
             get
             {
-                return (UInt32)this.npps->supportedMems;
+                return this.npps->supportedMems;
             }
         }
 
@@ -51,7 +51,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
         {
             get
             {
-                return (UInt32)this.npps->supportedEncoding;
+                return this.npps->supportedEncoding;
             }
         }
         #endregion Proeprties

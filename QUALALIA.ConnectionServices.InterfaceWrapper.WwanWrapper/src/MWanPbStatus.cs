@@ -51,7 +51,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
         {
             get
             {
-                return (UInt32)this.npss->maxEntries;
+                return this.npss->maxEntries;
             }
         }
 
@@ -59,7 +59,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
         {
             get
             {
-                return (UInt32)this.npss->numEntries;
+                return this.npss->numEntries;
             }
         }
 
@@ -67,7 +67,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
         {
             get
             {
-                return (UInt32)this.npss->numFields;
+                return this.npss->numFields;
             }
         }
 
@@ -75,7 +75,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
         {
             // Only field types 0 to 10 index the native arrays. Larger values report unsupported
             // instead of reading past the array.
-            if ((int)field >= 11)
+            if (field >= WanPbField.NumTypes)
             {
                 return false;
             }
@@ -94,13 +94,13 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
         {
             get
             {
-                if ((int)field >= 11)
+                if (field >= WanPbField.NumTypes)
                 {
                     return 0;
                 }
                 else
                 {
-                    return (UInt32)this.npss->maxFieldLength[(int)field];
+                    return this.npss->maxFieldLength[(int)field];
                 }
             }
         }

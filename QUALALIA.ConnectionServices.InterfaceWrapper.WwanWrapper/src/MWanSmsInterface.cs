@@ -124,7 +124,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
             this.nsi = si;
             result = WAN_RESULT_ENUM.WAN_SUCCESS;
             // Allocates 28 bytes of raw storage for the trace, which is then constructed in place.
-            IntfcTrace* allocated = (IntfcTrace*)Allocate(28);
+            IntfcTrace* allocated = (IntfcTrace*)Allocate(sizeof(IntfcTrace));
             try
             {
                 // A null allocation leaves trace null, and the Dispose code tolerates that.

@@ -191,7 +191,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
         /// From the finalizer (disposing false) this goes back through Dispose(), so native memory
         /// is also released during finalization.
         /// </summary>
-        protected void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        protected void Dispose(bool disposing)
         {
             if (disposing)
             {

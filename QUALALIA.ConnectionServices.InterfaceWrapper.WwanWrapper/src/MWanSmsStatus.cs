@@ -66,7 +66,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
 		#endregion
 
         #region IDisposable Members
-        protected void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        protected void Dispose(bool disposing)
         {
             if (disposing)
             {

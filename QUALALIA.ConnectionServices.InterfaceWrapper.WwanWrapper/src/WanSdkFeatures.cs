@@ -53,7 +53,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
             {
                 Check();
                 // Returns null while the path pointer is still zero.
-                return Marshal.PtrToStringAnsi((IntPtr)nwsf->sierraHpPowerApi);
+                return Marshal.PtrToStringAnsi(nwsf->sierraHpPowerApi);
             }
         }
         #endregion Properties
