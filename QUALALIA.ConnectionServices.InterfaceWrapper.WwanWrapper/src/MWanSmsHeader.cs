@@ -81,7 +81,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
             {
                 CheckDisposed();
                 // Read-only here: the size describes the message buffer and has no setter.
-                return (uint)nshs->mesgSize;
+                return nshs->mesgSize;
             }
         }
 
@@ -90,13 +90,13 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
             get
             {
                 CheckDisposed();
-                return (uint)nshs->reference;
+                return nshs->reference;
             }
             set
             {
                 CheckDisposed();
                 CheckImmutable();
-                nshs->reference = (UInt32)value;
+                nshs->reference = value;
             }
         }
 
@@ -119,13 +119,13 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
             get
             {
                 CheckDisposed();
-                return (UInt32)nshs->encoding;
+                return nshs->encoding;
             }
             set
             {
                 CheckDisposed();
                 CheckImmutable();
-                nshs->encoding = (UInt32)value;
+                nshs->encoding = value;
             }
         }
 
@@ -167,18 +167,18 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
                 CheckImmutable();
                 // Converts the span to whole seconds; fractions of a second are dropped. For
                 // example, 1 day and 2 hours gives (24 + 2) * 3600 = 93600.
-                UInt32 days = (UInt32)(((value.Days * 24 + value.Hours) * 60 + value.Minutes) * 60 + value.Seconds);
+                UInt32 seconds = (UInt32)(((value.Days * 24 + value.Hours) * 60 + value.Minutes) * 60 + value.Seconds);
                 // Zeroing the calendar fields marks the value as a relative period, carried
                 // entirely in Second.
-                nshs->validityDate.Year = (short)0;
-                nshs->validityDate.Month = (sbyte)0;
-                nshs->validityDate.Day = (sbyte)0;
-                nshs->validityDate.Hour = (sbyte)0;
-                nshs->validityDate.Minute = (sbyte)0;
+                nshs->validityDate.Year = 0;
+                nshs->validityDate.Month = 0;
+                nshs->validityDate.Day = 0;
+                nshs->validityDate.Hour = 0;
+                nshs->validityDate.Minute = 0;
                 // Second is an int, so spans beyond about 68 years wrap.
-                nshs->validityDate.Second = (int)days;
+                nshs->validityDate.Second = (int)seconds;
                 nshs->validityDate.Dst = 0;
-                nshs->validityDateByte = (sbyte)0;
+                nshs->validityDateByte = 0;
             }
         }
 
@@ -195,7 +195,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
                 nshs->validityDate.Day = (sbyte)value.Day;
                 nshs->validityDate.Hour = (sbyte)value.Hour;
                 nshs->validityDate.Minute = (sbyte)value.Minute;
-                nshs->validityDate.Second = (int)value.Second;
+                nshs->validityDate.Second = value.Second;
 
                 // The offset is local time minus UTC, so it is positive east of Greenwich.
                 DateTime zulu = value.ToUniversalTime();
@@ -204,10 +204,9 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
                 // The offset is counted in quarter hours. For example, UTC+5:30 gives 5 * 4 + 30 /
                 // 15 = 22, and UTC-3:00 gives -12. Negative counts are cast into the unsigned Dst
                 // field.
-                double remainder = delta.Minutes / 15.0;
-                int days = (int)(delta.Hours * 4 + remainder);
-                nshs->validityDate.Dst = (uint)days;
-                nshs->validityDateByte = (sbyte)0;
+                int quarterHours = (int)(delta.Hours * 4 + delta.Minutes / 15.0);
+                nshs->validityDate.Dst = (uint)quarterHours;
+                nshs->validityDateByte = 0;
             }
         }
 
@@ -220,16 +219,15 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
                 WAN_SMS_TIME_STRUCT* timestamp = &nshs->msgTimestamp;
                 int year = timestamp->Year;
                 // An all-zero timestamp is treated as "no date" and read as DateTime.MinValue.
-                byte anon1 = (byte)((timestamp->Year == 0 && timestamp->Month == 0 && timestamp->Day == 0 && timestamp->Hour == 0 && timestamp->Minute == 0 && timestamp->Second == 0) ? 1 : 0);
-                if (anon1 != 0)
+                if (timestamp->Year == 0 && timestamp->Month == 0 && timestamp->Day == 0 && timestamp->Hour == 0 && timestamp->Minute == 0 && timestamp->Second == 0)
                 {
                     return DateTime.MinValue;
                 }
-                if ((anon1 == 0 && year < 100))
+                if (year < 100)
                 {
                     // Expands a two-digit year: values below 69 map to the 2000s, and 69 to 99 map
                     // to the 1900s. For example, 5 becomes 2005 and 85 becomes 1985.
-                    year = (((year < 69) ? 1 : 0) + 19) * 100 + year;
+                    year += (year < 69) ? 2000 : 1900;
                 }
                 
                 // DateTime throws ArgumentOutOfRangeException if a field is outside the calendar

@@ -84,13 +84,13 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
                 }
 
                 // create the object if its not instantiated
-                if (items[(int)index] == null)
+                if (items[index] == null)
                 {
                     // Points into the list's header array. The wrapper is immutable and does not
                     // own this memory.
-                    items[(int)index] = new MWanSmsHeader(this.headers + index);
+                    items[index] = new MWanSmsHeader(this.headers + index);
                 }
-                return items[(int)index];
+                return items[index];
             }
         }
         #endregion

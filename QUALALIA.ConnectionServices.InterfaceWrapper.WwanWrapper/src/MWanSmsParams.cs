@@ -36,25 +36,19 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
         /// </summary>
         private void ReleaseNative()
         {
-            byte* smscAddress;
-            WAN_SMS_PARAMS_STRUCT *nsps = this.nsps;
-            if (nsps != null)
+            if (this.nsps != null)
             {
-                Free(nsps);
+                Free(this.nsps);
                 this.nsps = null;
             }
-            // The local names are swapped here, but each buffer is freed once and its own field
-            // cleared.
-            byte* emailRelayAddress = this.smscAddress;
-            if (emailRelayAddress != null)
+            if (this.smscAddress != null)
             {
-                Free(emailRelayAddress);
+                Free(this.smscAddress);
                 this.smscAddress = null;
             }
-            smscAddress = this.emailRelayAddress;
-            if (smscAddress != null)
+            if (this.emailRelayAddress != null)
             {
-                Free(smscAddress);
+                Free(this.emailRelayAddress);
                 this.emailRelayAddress = null;
             }
         }
@@ -76,32 +70,30 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
 		/// </summary>
 		internal unsafe void Reset()
         {
-            ((int*) ((byte*) this.nsps + 40))[0] = 0;
-            ((int*) ((byte*) this.nsps + 0x2c))[0] = 0;
-            ((int*) ((byte*) this.nsps + 0x30))[0] = 0;
-            ((int*) ((byte*) this.nsps + 0x34))[0] = 0;
-            ((int*) ((byte*) this.nsps + 0x38))[0] = 0;
-            ((int*) ((byte*) this.nsps + 60))[0] = 0;
-            ((int*) ((byte*) this.nsps + 0x40))[0] = 0;
-            ((int*) ((byte*) this.nsps + 0x44))[0] = 0;
-            ((int*) ((byte*) this.nsps + 0x10))[0] = 0;
-            ((int*) ((byte*) this.nsps + 20))[0] = 0;
-            ((int*) ((byte*) this.nsps + 0x18))[0] = 0;
-            ((int*) ((byte*) this.nsps + 0x1c))[0] = 0;
-            ((int*) ((byte*) this.nsps + 0x20))[0] = 0;
-            ((int*) ((byte*) this.nsps + 0x24))[0] = 0;
+            *(int*)((byte*)this.nsps + 40) = 0;
+            *(int*)((byte*)this.nsps + 0x2c) = 0;
+            *(int*)((byte*)this.nsps + 0x30) = 0;
+            *(int*)((byte*)this.nsps + 0x34) = 0;
+            *(int*)((byte*)this.nsps + 0x38) = 0;
+            *(int*)((byte*)this.nsps + 60) = 0;
+            *(int*)((byte*)this.nsps + 0x40) = 0;
+            *(int*)((byte*)this.nsps + 0x44) = 0;
+            *(int*)((byte*)this.nsps + 0x10) = 0;
+            *(int*)((byte*)this.nsps + 20) = 0;
+            *(int*)((byte*)this.nsps + 0x18) = 0;
+            *(int*)((byte*)this.nsps + 0x1c) = 0;
+            *(int*)((byte*)this.nsps + 0x20) = 0;
+            *(int*)((byte*)this.nsps + 0x24) = 0;
             // The address pointer fields at 0x20 and 0x24 are already zeroed, so the managed
             // copies are the only remaining handles to these buffers and must be freed here.
-            byte* numPtr = this.smscAddress;
-            if (numPtr != null)
+            if (this.smscAddress != null)
             {
-                Free(numPtr);
+                Free(this.smscAddress);
                 this.smscAddress = null;
             }
-            numPtr = this.emailRelayAddress;
-            if (numPtr != null)
+            if (this.emailRelayAddress != null)
             {
-                Free(numPtr);
+                Free(this.emailRelayAddress);
                 this.emailRelayAddress = null;
             }
         }
@@ -112,66 +104,65 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
         {
             // Offsets from 40 to 0x44 are consecutive 4-byte fields; SupportedReadMems is 40, so
             // Max8bitSize is 40 + 7*4 = 68 (0x44).
-            get { return (uint)((int*) ((byte*) this.nsps + 40))[0]; }
+            get { return (uint)*(int*)((byte*)this.nsps + 40); }
         }
 
         public uint SupportedWriteMems
         {
-            get { return (uint)((int*) ((byte*) this.nsps + 0x2c))[0]; }
+            get { return (uint)*(int*)((byte*)this.nsps + 0x2c); }
         }
 
         public uint SupportedReceiveMems
         {
-            get { return (uint)((int*) ((byte*) this.nsps + 0x30))[0]; }
+            get { return (uint)*(int*)((byte*)this.nsps + 0x30); }
         }
 
         public uint SupportedEncoding
         {
-            get { return (uint)((int*) ((byte*) this.nsps + 0x34))[0]; }
+            get { return (uint)*(int*)((byte*)this.nsps + 0x34); }
         }
 
         public uint CharSize
         {
-            get { return (uint)((int*) ((byte*) this.nsps + 0x38))[0]; }
+            get { return (uint)*(int*)((byte*)this.nsps + 0x38); }
         }
 
         public uint Max7bitSize
         {
-            get { return (uint)((int*) ((byte*) this.nsps + 60))[0]; }
+            get { return (uint)*(int*)((byte*)this.nsps + 60); }
         }
 
         public uint MaxUcs2Size
         {
-            get { return (uint)((int*) ((byte*) this.nsps + 0x40))[0]; }
+            get { return (uint)*(int*)((byte*)this.nsps + 0x40); }
         }
 
         public uint Max8bitSize
         {
-            get { return (uint)((int*) ((byte*) this.nsps + 0x44))[0]; }
+            get { return (uint)*(int*)((byte*)this.nsps + 0x44); }
         }
 
         public WanDevMem ReceiveMem
         {
-            get { return (WanDevMem)((int*) ((byte*) this.nsps + 0x10))[0]; }
+            get { return (WanDevMem)(*(int*)((byte*)this.nsps + 0x10)); }
             // Writes go straight into the native block and take effect only when it is later
             // passed to native code.
-            set { ((int*) ((byte*) this.nsps + 0x10))[0] = (int)value; }
+            set { *(int*)((byte*)this.nsps + 0x10) = (int)value; }
         }
 
         public uint PollInterval
         {
-            get { return (uint)((int*) ((byte*) this.nsps + 20))[0]; }
-            set { ((int*) ((byte*) this.nsps + 20))[0] = (int)value; }
+            get { return (uint)*(int*)((byte*)this.nsps + 20); }
+            set { *(int*)((byte*)this.nsps + 20) = (int)value; }
         }
 
         public string SmscAddress
         {
             get
             {
-                WAN_SMS_PARAMS_STRUCT *p = this.nsps;
                 // Builds the string from the pointer at 0x20 and the length at 0x18; the length is
                 // read as unsigned.
-                return NativeModule.PtrToStringAnsi(((int*) ((byte*) p + 0x20))[0], (uint)((int*) ((byte*) p + 0x18))[0]);
+                return NativeModule.PtrToStringAnsi(*(int*)((byte*)this.nsps + 0x20), (uint)*(int*)((byte*)this.nsps + 0x18));
             }
         }
 
@@ -179,9 +170,8 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
         {
             get
             {
-                WAN_SMS_PARAMS_STRUCT *p = this.nsps;
                 // Same layout as the service centre address: pointer at 0x24, length at 0x1c.
-                return NativeModule.PtrToStringAnsi(((int*) ((byte*) p + 0x24))[0], (uint)((int*) ((byte*) p + 0x1c))[0]);
+                return NativeModule.PtrToStringAnsi(*(int*)((byte*)this.nsps + 0x24), (uint)*(int*)((byte*)this.nsps + 0x1c));
             }
         }
 		#endregion

@@ -27,10 +27,9 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
         /// </summary>
         private void ReleaseNative()
         {
-            WAN_SMS_STATUS_STRUCT *nsss = this.nsss;
-            if (nsss != null)
+            if (this.nsss != null)
             {
-                Free(nsss);
+                Free(this.nsss);
                 this.nsss = null;
             }
         }
@@ -51,17 +50,17 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
 
         public WanDevMem Memory
         {
-            get { return (WanDevMem)((int*) ((byte*) this.nsss + 8))[0]; }
+            get { return (WanDevMem)(*(int*)((byte*)this.nsss + 8)); }
         }
 
         public uint MaxSlots
         {
-            get { return (uint)((int*) ((byte*) this.nsss + 12))[0]; }
+            get { return (uint)*(int*)((byte*)this.nsss + 12); }
         }
 
         public uint FreeSlots
         {
-            get { return (uint)((int*) ((byte*) this.nsss + 16))[0]; }
+            get { return (uint)*(int*)((byte*)this.nsss + 16); }
         }
 		#endregion
 
