@@ -1297,7 +1297,7 @@ namespace QUALALIA.ConflictingApplicationsManagement
         /// </summary>
         public static int TimerTickToInt(TimerTicks timerTick)
         {
-            Int32 num = 0;
+            Int32 milliseconds = 0;
             switch (timerTick)
             {
                 case TimerTicks.TICK_NONE:
@@ -1306,20 +1306,20 @@ namespace QUALALIA.ConflictingApplicationsManagement
                 case TimerTicks.TICK_5_SECONDS:
                 case TimerTicks.TICK_10_SECONDS:
                 case TimerTicks.TICK_30_SECONDS:
-                    num = ((Int32)timerTick) * 1000;
+                    milliseconds = ((Int32)timerTick) * 1000;
                     break;
 
                 case TimerTicks.TICK_1_SECOND:
                 case TimerTicks.TICK_15_SECONDS:
                 case TimerTicks.TICK_1_MINUTE:
                 case TimerTicks.TICK_2_MINUTES:
-                    num = ((Int32)timerTick) * 60000;
+                    milliseconds = ((Int32)timerTick) * 60000;
                     break;
 
                 default:
                     return 60000;
             }
-            return num;
+            return milliseconds;
         }
         #endregion
 
