@@ -97,7 +97,7 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
       void DeviceMonitorTx(String transmitted, uint timestamp);
 
       [return: MarshalAs(UnmanagedType.U1)]
-      bool TraceFilterDevMon(DevMonDataType p0);
+      bool TraceFilterDevMon(DevMonDataType dataType);
 
       [return: MarshalAs(UnmanagedType.U1)]
       bool TraceFilterDataTx(String command);

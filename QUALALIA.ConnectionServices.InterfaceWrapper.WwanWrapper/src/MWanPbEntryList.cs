@@ -41,9 +41,9 @@ namespace QUALALIA.ConnectionServices.InterfaceWrapper.WwanWrapper
         /// <summary>
         /// Used for lists filled by a read: immutable, with entries viewed in place in pbEntries.
         /// </summary>
-        internal MWanPbEntryList(WAN_DEV_MEM_ENUM m)
+        internal MWanPbEntryList(WAN_DEV_MEM_ENUM memory)
         {
-            this.memory = m;
+            this.memory = memory;
             this.pbEntries = null;
             this.immutable = true;
         }
