@@ -90,8 +90,7 @@ namespace QUALALIA.ConflictingApplicationsManagement
                         try
                         {
                             iConflictingApplication.Initialize(conApp);
-                            bool isRestart=(bool)iConflictingApplication.Restart(this.processServiceName);
-                            return isRestart;
+                            return iConflictingApplication.Restart(this.processServiceName);
                         }
                         finally
                         {
@@ -319,7 +318,7 @@ namespace QUALALIA.ConflictingApplicationsManagement
                                         try
                                         {
                                             iconflictingApp.Initialize(this.conApp);
-                                            ApplicationStatus stat = (ApplicationStatus)iconflictingApp.Resolve(this.processServiceName);
+                                            ApplicationStatus stat = iconflictingApp.Resolve(this.processServiceName);
                                             ConAppManagement.MyLogger.Log(TraceLevel.Info, " Resolve returned with: {0}. ",stat.ToString());
                                             return stat;
                                         }
